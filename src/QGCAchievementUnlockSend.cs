@@ -1,0 +1,8 @@
+public class QGCAchievementUnlockSend
+{
+	public QGCAchievementUnlockSend ()
+	{
+	}
+
+	public string AchievementCode { get; set; }
+}
