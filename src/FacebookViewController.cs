@@ -27,13 +27,29 @@ public class FacebookViewController : MonoBehaviour
         // Both grids are rebuilt whenever the bonuses window opens, so they reflect the current
         // PlayerConf rather than a stale snapshot.
         UIWindow.GetWindow(DialogController.BONUSES_DLG).onShowWindow += LoadGrids;
-        SocialController.RewardGrantged += (int missionId) => { LoadGrids(); };
-        SocialController.DoCalculateMissions += () => { LoadUsersGrid(); };
+        SocialController.RewardGrantged += OnRewardGranted;
+        SocialController.DoCalculateMissions += LoadUsersGrid;
 
         // Profile loads are asynchronous; OnLoadUserInfo re-inits every row, so rows created
         // before a user was cached fill in later.
         NQFacebook.OnLoadUserInfo += OnLoadUserInfo;
         NQFacebook.OnCheckRequest += OnCheckRequest;
+    }
+
+    /// <summary>
+    /// The static events would otherwise keep calling this panel after it is destroyed.
+    /// </summary>
+    void OnDestroy()
+    {
+        SocialController.RewardGrantged -= OnRewardGranted;
+        SocialController.DoCalculateMissions -= LoadUsersGrid;
+        NQFacebook.OnLoadUserInfo -= OnLoadUserInfo;
+        NQFacebook.OnCheckRequest -= OnCheckRequest;
+    }
+
+    void OnRewardGranted(int missionId)
+    {
+        LoadGrids();
     }
 
     void LoadGrids()

@@ -3,9 +3,12 @@ using UnityEngine;
 #region Game Colors
 
 public enum GameColor{
+	Gray,
+	RoyalBlue,
 	Red,
 	Orange,
 	Yellow,
+	Crimson,
 	Lime,
 	Green,
 	Teal,

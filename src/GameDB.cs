@@ -5,6 +5,7 @@ using UnityEngine;
 
 using System;
 using System.Runtime.Serialization;
+using System.Runtime.Serialization.Formatters.Binary;
 using SimpleJSON;
 using CodeStage.AntiCheat.ObscuredTypes;
 using CodeStage.AntiCheat.Storage;
@@ -126,5 +127,57 @@ public class GameRoutesCache : ISerializable
     public void GetObjectData(SerializationInfo info, StreamingContext context)
     {
         info.AddValue("GameRoutes", (object)GameRoutes);
+    }
+}
+
+
+/// <summary>
+/// Loads the game data (XML under Resources/Data) and saves and loads the player's
+/// <see cref="PlayerConf"/> in <see cref="ObscuredPrefs"/>.
+/// </summary>
+public static class GameDB
+{
+    /// <summary>
+    /// ObscuredPrefs key of the saved profile (BinaryFormatter bytes as base64).
+    /// </summary>
+    public const string PlayerConfKey = "PlayerConf";
+
+    /// <summary>
+    /// Reads Resources/Data/<paramref name="name"/> with XmlSerializer; T is one of the XML roots
+    /// named "Data" (DataContainer, Skills, GameMissions, Achievements).
+    /// </summary>
+    public static T LoadData<T>(string name)
+    {
+        TextAsset asset = Resources.Load<TextAsset>("Data/" + name);
+        XmlSerializer serializer = new XmlSerializer(typeof(T));
+        using (StringReader reader = new StringReader(asset.text))
+        {
+            return (T)serializer.Deserialize(reader);
+        }
+    }
+
+    /// <summary>
+    /// The saved profile, or null when there is none.
+    /// </summary>
+    public static PlayerConf LoadPlayerConf()
+    {
+        string data = ObscuredPrefs.GetString(PlayerConfKey, string.Empty);
+        if (string.IsNullOrEmpty(data))
+        {
+            return null;
+        }
+        using (MemoryStream stream = new MemoryStream(Convert.FromBase64String(data)))
+        {
+            return (PlayerConf)new BinaryFormatter().Deserialize(stream);
+        }
+    }
+
+    public static void SavePlayerConf(PlayerConf conf)
+    {
+        using (MemoryStream stream = new MemoryStream())
+        {
+            new BinaryFormatter().Serialize(stream, conf);
+            ObscuredPrefs.SetString(PlayerConfKey, Convert.ToBase64String(stream.ToArray()));
+        }
     }
 }

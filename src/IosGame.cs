@@ -18,6 +18,22 @@ public class IosGame : Singleton<IosGame> {
 
     #region Unity Hooks
 
+    void OnEnable() {
+        GameCenterManager.OnAuthFinished += OnAuthFinished;
+        GameCenterManager.OnScoresListLoaded += OnScoresListLoaded;
+        GameCenterManager.OnAchievementsProgress += HandleOnAchievementsProgress;
+        GameCenterManager.OnScoreSubmitted += OnScoreSubmitted;
+        GameCenterManager.OnAchievementsLoaded += OnAchievementsLoaded;
+        GameCenterManager.OnLeadrboardInfoLoaded += OnLeadrboardInfoLoaded;
+    }
+    void OnDisable() {
+        GameCenterManager.OnAuthFinished -= OnAuthFinished;
+        GameCenterManager.OnScoresListLoaded -= OnScoresListLoaded;
+        GameCenterManager.OnAchievementsProgress -= HandleOnAchievementsProgress;
+        GameCenterManager.OnScoreSubmitted -= OnScoreSubmitted;
+        GameCenterManager.OnAchievementsLoaded -= OnAchievementsLoaded;
+        GameCenterManager.OnLeadrboardInfoLoaded -= OnLeadrboardInfoLoaded;
+    }
     void Awake() {
         DontDestroyOnLoad(this);
         GameScores = new List<LBData>();
@@ -74,17 +90,16 @@ public class IosGame : Singleton<IosGame> {
         if (res.IsSucceeded) {
 
             loadedLeaderboard = GameCenterManager.GetLeaderboard(LEADERBOARD_ID);
+            GameScores.Clear();
             // As on Google Play, indexing runs from 1 to one less than SCORES_TO_LOAD, so at most
             // 29 scores are read.
             for (int i = 1; i < SCORES_TO_LOAD; i++) {
                 GK_Score curScore = loadedLeaderboard.GetScore(i, GK_TimeSpan.ALL_TIME, GK_CollectionType.FRIENDS);
                 if (curScore != null) {
                     LBData data = new LBData();
-                    data.UserPlatform = QGCUtils.GetSystem();
-                    // The check is on SmallPhoto but the texture used is BigPhoto, which may still
-                    // be null at this point.
+                    data.UserPlatform = "IPHONE";
                     if (curScore.Player.SmallPhoto != null) {
-                        data.UserTexture = curScore.Player.BigPhoto;
+                        data.UserTexture = curScore.Player.SmallPhoto;
                     } else {
                         curScore.Player.LoadPhoto(GK_PhotoSize.GKPhotoSizeNormal);
                         curScore.Player.OnPlayerPhotoLoaded += (GK_UserPhotoLoadResult obj) => {
@@ -123,6 +138,8 @@ public class IosGame : Singleton<IosGame> {
         } else {
             Debug.Log("IosGame: Score Submit Fail " + result.Error.Code + " " + result.Error.Message);
         }
+        // As on Google Play, the scores are reloaded after a submit.
+        LoadLeaderboards();
     }
 
     void OnAchievementsLoaded(SA.Common.Models.Result result) {
@@ -140,7 +157,7 @@ public class IosGame : Singleton<IosGame> {
     void OnLeadrboardInfoLoaded(GK_LeaderboardResult result) {
         if (result.IsSucceeded) {
             GK_Score curScore = result.Leaderboard.GetCurrentPlayerScore(GK_TimeSpan.ALL_TIME, GK_CollectionType.FRIENDS);
-            Debug.Log("IosGame: Leaderboard " + curScore.LeaderboardId + " Score: " + curScore.LongScore + " Rank:" + curScore.Rank);
+            if (curScore != null) Debug.Log("IosGame: Leaderboard " + curScore.LeaderboardId + " Score: " + curScore.LongScore + " Rank:" + curScore.Rank);
             // Once leaderboard info arrives, the score list is requested, so scores load right
             // after authentication.
             GameCenterManager.LoadScore(LEADERBOARD_ID, 1, SCORES_TO_LOAD, GK_TimeSpan.ALL_TIME, GK_CollectionType.FRIENDS);

@@ -82,6 +82,7 @@ public class MissionViewController : MonoBehaviour
                             GlobalController.Instance.PlayerConf.GamePlayStatistics.RateOnStore =1;
                             break;
                     }
+                    GlobalController.Instance.SaveState();
                 };
             }
             );

@@ -299,6 +299,7 @@ public class NQGame : Singleton<NQGame>
                 QGCPlayerSend updPlayer = new QGCPlayerSend();
 
                 updPlayer.PlayerPicture = Convert.ToBase64String(img.EncodeToPNG());
+                updPlayer.PlayerDisplayName = player.name;
                 Singleton<NQGameCeneter>.Instance.UpdatePlayer(updPlayer, (updRes) =>
                 {
                     if (updRes.QGCUpdatePlayerEvent.ErrorInfo != null)
@@ -328,6 +329,7 @@ public class NQGame : Singleton<NQGame>
                 QGCPlayerSend updPlayer = new QGCPlayerSend();
 
                 updPlayer.PlayerPicture = Convert.ToBase64String(res.Photo.EncodeToPNG());
+                updPlayer.PlayerDisplayName = player.Alias;
                 Singleton<NQGameCeneter>.Instance.UpdatePlayer(updPlayer, (updRes) =>
                 {
                     if (updRes.QGCUpdatePlayerEvent.ErrorInfo != null)
@@ -359,7 +361,7 @@ public class NQGame : Singleton<NQGame>
         }
         else
         {
-			Debug.Log("NQGame: LoginFail");
+			Debug.Log("NQGame: LoginFail:" + res.ErrorInfo.ErrorMessage);
             IsAuthed = false;
         }
     }

@@ -112,7 +112,7 @@ public class PlayerConf : ISerializable
         {
             // Each UnlockedSkills entry maps skill id to tier; both must exist in the global skill
             // table or the lookup result is dereferenced as null.
-            BaseSkill skill = GlobalController.Instance.Skills.GetSkill(kvp.Key);
+            Skill skill = GlobalController.Instance.Skills.GetSkill(kvp.Key);
             SkillTier tier = skill.GetTierNode(kvp.Value);
             for (int i = 0; i < tier.SkillModifiers.Count; i++)
             {

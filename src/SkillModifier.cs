@@ -19,17 +19,18 @@ public class SkillModifier {
 	}
 
 	/// <summary>
-	/// Value is a fraction; 0.05 shows as " +5% " followed by the localized bonus name.
+	/// Value is a fraction; 0.05 shows as " +5% " followed by the localized bonus name. Percentages
+	/// print with 7 digits ("G7"), as floats printed under Unity, so 0.15 shows 15, not 15.000001.
 	/// </summary>
 	public string GetDescription() {
 		string ret = string.Empty;
 		if(Value > 0) {
 			ret += " +";
-			ret += (Value * 100.0f).ToString();
+			ret += (Value * 100.0f).ToString("G7");
 			ret += "% ";
 		} else {
 			ret += " -";
-			ret += (Value * 100.0f).ToString();
+			ret += (-Value * 100.0f).ToString("G7");
 			ret += "% ";
 		}
 
@@ -103,7 +104,7 @@ public class SkillModifier {
 				// matching entry in the list.
 				if(Value > 0) {
 					ret += " +";
-					ret += (SkillModifiers[i].Value * 100.0f).ToString();
+					ret += (SkillModifiers[i].Value * 100.0f).ToString("G7");
 					ret += "% ";
 
 					ret += string.Empty;
@@ -112,18 +113,18 @@ public class SkillModifier {
 					ret += " <sprite=2>";
 					ret += "<#00FF00>";
 					ret += " +";
-					ret += (Value * 100.0f).ToString();
+					ret += (Value * 100.0f).ToString("G7");
 					ret += "%";
 					ret += "</color>";
 				} else {
 					ret += " -";
-					ret += (SkillModifiers[i].Value * 100.0f).ToString();
+					ret += (-SkillModifiers[i].Value * 100.0f).ToString("G7");
 					ret += "% ";
 
 					ret += " <sprite=2>";
 					ret += "<#00FF00>";
 					ret += " -";
-					ret += (Value * 100.0f).ToString();
+					ret += (-Value * 100.0f).ToString("G7");
 					ret += "%";
 					ret += "</color>";
 				}

@@ -26,12 +26,18 @@ public class StoreProxy : Singleton<StoreProxy>
 	{
 		AndroidStoreManager.OnIapPurchaseSuccess += OnIapPurchaseSuccess;
 		AndroidStoreManager.OnIapPurchaseFail += OnIapPurchaseFail;
+		AndroidStoreManager.OnIapPurchaseDeffered += OnIapPurchaseDeffered;
+		IosStoreManager.OnIapPurchaseDeffered += OnIapPurchaseDeffered;
+		NQFacebook.OnGetPurchases += OnGetFbPurchases;
     }
 
 	private void OnDisable()
 	{
 		AndroidStoreManager.OnIapPurchaseSuccess -= OnIapPurchaseSuccess;
 		AndroidStoreManager.OnIapPurchaseFail -= OnIapPurchaseFail;
+		AndroidStoreManager.OnIapPurchaseDeffered -= OnIapPurchaseDeffered;
+		IosStoreManager.OnIapPurchaseDeffered -= OnIapPurchaseDeffered;
+		NQFacebook.OnGetPurchases -= OnGetFbPurchases;
     }
 
 	public void UpdateStoreObjects()
@@ -108,6 +114,8 @@ public class StoreProxy : Singleton<StoreProxy>
 		}
 
 		Singleton<DialogController>.Instance.NofundsMsg = msgString;
+		// The buy button offers the first gems pack when gems are short, else the first gold pack.
+		Singleton<DialogController>.Instance.IapCall = difGems > 0 ? 6 : 1;
 		UIWindow.GetWindow(DialogController.NO_FUNDS_DLG).Show();
 	}
 

@@ -89,6 +89,7 @@ public class UpgradesManager : MonoBehaviour
         }
 
         Singleton<GlobalController>.Instance.PlayerConf.PlayerStats.Color = newColor;
+        Singleton<GlobalController>.Instance.SaveState();
         UpdatePreviewColor();
     }
 
@@ -192,6 +193,8 @@ public class UpgradesManager : MonoBehaviour
 
         }
 
+        // The stat rises after GameSink has saved, so the profile is saved again.
+        Singleton<GlobalController>.Instance.SaveState();
 
         // Achievements are recalculated after every attempt, whether the purchase went through or
         // not.

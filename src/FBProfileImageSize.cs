@@ -1,0 +1,10 @@
+/// <summary>
+/// Picture types of the Graph picture edge (/{user-id}/picture?type=...).
+/// </summary>
+public enum FBProfileImageSize
+{
+	square,
+	small,
+	normal,
+	large
+}

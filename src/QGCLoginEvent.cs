@@ -1,0 +1,19 @@
+/// <summary>
+/// Result of a call, built from the server's answer (or from the error of a failed call).
+/// </summary>
+public class QGCLoginEvent
+{
+	public QGCLoginEvent (QGCPlayerResponse response)
+	{
+		if (response != null) {
+			Player = response.objectContainer;
+			ErrorInfo = response.ErrorInfo;
+		} else {
+			ErrorInfo = new QGCErrorInfo ("Empty answer");
+		}
+	}
+
+	public QGCPlayer Player { get; private set; }
+
+	public QGCErrorInfo ErrorInfo { get; private set; }
+}

@@ -1,0 +1,12 @@
+/// <summary>
+/// The current player's profile for one game (a JSON string of at most 2000 chars).
+/// </summary>
+public class QGCPlayerProfile
+{
+	public QGCPlayerProfile ()
+	{
+	}
+
+	public string GameId { get; set; }
+	public string Profile { get; set; }
+}

@@ -1,0 +1,58 @@
+// Stand-in for the Unity engine's Camera, Renderer, SkinnedMeshRenderer, Collider, BoxCollider (UnityEngine): no drawing, plain maths.
+using System;
+using System.Linq;
+
+namespace UnityEngine
+{
+    /// <summary>A camera with plain viewport/world maths (perspective or orthographic) over Screen's size.</summary>
+    public class Camera : Behaviour
+    {
+        public float fieldOfView = 60f, orthographicSize = 5f;
+        public bool orthographic;
+        public int cullingMask = -1;
+        float aspect { get { return (float)Screen.width / Screen.height; } }
+
+        /// <summary>The first enabled camera tagged "MainCamera", else the first enabled camera.</summary>
+        public static Camera main
+        {
+            get
+            {
+                var cams = allCameras;
+                return cams.FirstOrDefault(c => c.CompareTag("MainCamera")) ?? cams.FirstOrDefault();
+            }
+        }
+        static Camera[] allCameras { get { return FindObjectsOfType<Camera>().Where(c => c.enabled).ToArray(); } }
+
+        // Half extents of the view at distance 1 (perspective) or absolute (orthographic).
+        void Extents(float dist, out float hx, out float hy)
+        {
+            hy = orthographic ? orthographicSize : dist * (float)Math.Tan(fieldOfView * Math.PI / 360);
+            hx = hy * aspect;
+        }
+        public Vector3 WorldToViewportPoint(Vector3 p)
+        {
+            var c = Quaternion.Inverse(transform.rotation) * (p - transform.position);
+            Extents(c.z, out var hx, out var hy);
+            if (hx == 0 || hy == 0) return new Vector3(0.5f, 0.5f, c.z);
+            return new Vector3(0.5f + c.x / hx / 2, 0.5f + c.y / hy / 2, c.z);
+        }
+        public Vector3 ViewportToWorldPoint(Vector3 v)
+        {
+            Extents(v.z, out var hx, out var hy);
+            var c = new Vector3((v.x - 0.5f) * 2 * hx, (v.y - 0.5f) * 2 * hy, v.z);
+            return transform.rotation * c + transform.position;
+        }
+    }
+
+    public class Renderer : Component
+    {
+        public Material material { get; set; }
+    }
+    public class SkinnedMeshRenderer : Renderer { }
+
+    public class Collider : Component { }
+    public class BoxCollider : Collider
+    {
+        public Vector3 size = Vector3.one;
+    }
+}
