@@ -30,7 +30,7 @@ public partial class SceneBuilder
             Obj<UIWindow>(id, dialogs.transform).WindowId = id;
         }
         // Windows register on Awake, so they start active and are hidden on the first frame.
-        dialogs.AddComponent<HideWindowsOnStart>();
+        dialogs.AddComponent<DialogsMenu>();
 
         GameObject header = Root("Header");
         header.AddComponent<MenuHeader>();
@@ -78,9 +78,9 @@ public partial class SceneBuilder
 
 /// <summary>
 /// Host helper on Dialogs: hides every window on the first frame, after their Awake registered them (the windows'
-/// closed state of the scene file).
+/// closed state of the scene file); `send Dialogs ShowWindow ID` and `HideWindow ID` do what the menu's buttons do.
 /// </summary>
-public class HideWindowsOnStart : MonoBehaviour
+public class DialogsMenu : MonoBehaviour
 {
     void Start()
     {
@@ -88,5 +88,15 @@ public class HideWindowsOnStart : MonoBehaviour
         {
             w.gameObject.SetActive(false);
         }
+    }
+
+    public void ShowWindow(string id)
+    {
+        UIWindow.GetWindow(id).Show();
+    }
+
+    public void HideWindow(string id)
+    {
+        UIWindow.GetWindow(id).HideAlternative();
     }
 }

@@ -26,6 +26,7 @@ public partial class SceneBuilder
         row.StatusLabel = Obj<TextMeshPro>("Status", row.transform);
         row.TitleLabel = Obj<TextMeshPro>("Title", row.transform);
         row.RewardLabel = Obj<TextMeshPro>("Reward", row.transform);
+        row.gameObject.AddComponent<MissionRowName>();
         mvc.MissionPrefab = Prefab(row).gameObject;
 
         GameObject achievements = Root("Achievements");
@@ -72,5 +73,17 @@ public partial class SceneBuilder
             }
         }
         sb.AppendLine("-- notifications lit: " + lit);
+    }
+}
+
+/// <summary>
+/// Host helper on the mission row prefab: names each row Mission&lt;id&gt; so that `send` can tap its buttons
+/// (`send Missions/Grid/Mission10/CollectButton OnClick`).
+/// </summary>
+public class MissionRowName : MonoBehaviour
+{
+    void Start()
+    {
+        name = "Mission" + GetComponent<MissionView>().MissionModel.MissionId;
     }
 }

@@ -97,7 +97,7 @@ public class IosGame : Singleton<IosGame> {
                 GK_Score curScore = loadedLeaderboard.GetScore(i, GK_TimeSpan.ALL_TIME, GK_CollectionType.FRIENDS);
                 if (curScore != null) {
                     LBData data = new LBData();
-                    data.UserPlatform = "IPHONE";
+                    data.UserPlatform = QGCUtils.GetSystem();
                     if (curScore.Player.SmallPhoto != null) {
                         data.UserTexture = curScore.Player.SmallPhoto;
                     } else {

@@ -19,6 +19,8 @@ public class MissionViewController : MonoBehaviour
 
     int ShowRateStartValue = 10;
 
+    Action<int> onRewardGrantged;
+
     /* Overrides and events */
 
     void OnEnable()
@@ -33,13 +35,21 @@ public class MissionViewController : MonoBehaviour
         NQGame.OnPrefsExtractionComplete -= OnPrefsLoaded;
     }
 
+    /// <summary>
+    /// The static event would otherwise keep calling this view after it is destroyed.
+    /// </summary>
+    void OnDestroy()
+    {
+        SocialController.RewardGrantged -= onRewardGrantged;
+    }
+
     void Start()
     {
         UIWindow.GetWindow(DialogController.BONUSES_DLG).onShowWindow += CalculateMissions;
 
         // Marks the granted mission as both completed and collected, then rebuilds so its row
         // disappears from the grid.
-        SocialController.RewardGrantged += delegate (int missionId) {
+        SocialController.RewardGrantged += onRewardGrantged = delegate (int missionId) {
             foreach (KeyValuePair<int, MissionTrack >pair in GlobalController.Instance.PlayerConf.PlayerMissions)
             {
                 if (pair.Key==missionId)

@@ -93,11 +93,9 @@ namespace Facebook.Unity
             }
         }
 
-        /// <summary>A new session: nobody is logged in and the graph is built afresh.</summary>
+        /// <summary>Ready at once; a session of this launch stays logged in.</summary>
         public static void Init(Action onInitComplete = null, Action<bool> onHideUnity = null)
         {
-            graph = null;
-            AccessToken.CurrentAccessToken = null;
             IsInitialized = true;
             onInitComplete?.Invoke();
         }

@@ -1,6 +1,7 @@
 // Stand-in for Facebook's Graph service behind the SDK (part of the Facebook SDK stand-in): a small in-memory social
 // graph of the local test user and five friends (two of whom play), with app requests, scores, achievements, posts
-// and purchases, answering the Graph paths that our callers ask with raw JSON.
+// and purchases, answering the Graph paths that our callers ask with raw JSON. It lives for one launch; a request the
+// user sent in an earlier launch is known by its id and stays pending with a friend who does not play.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -32,8 +33,9 @@ namespace Facebook.Unity
         readonly Dictionary<string, User> users = new Dictionary<string, User>();
         readonly Dictionary<string, Request> requests = new Dictionary<string, Request>();
         readonly List<JsonObject> purchases = new List<JsonObject>();
-        public readonly List<string> Posts = new List<string>();
-        long lastId = 500000000000000;
+        readonly HashSet<string> deleted = new HashSet<string>();
+        // Ids go on from the clock, so that a later launch never gives an earlier launch's ids again.
+        long lastId = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() * 10;
 
         public Graph(string name)
         {
@@ -56,9 +58,27 @@ namespace Facebook.Unity
 
         Request Add(string from, string to, string message, string data, string actionType, string objectId)
         {
-            var r = new Request { Id = (++lastId) + "_" + to, From = from, To = to, Message = message, Data = data, ActionType = actionType, ObjectId = objectId };
+            var r = new Request { Id = RequestId(from) + "_" + to, From = from, To = to, Message = message, Data = data, ActionType = actionType, ObjectId = objectId };
             requests[r.Id] = r;
             return r;
+        }
+
+        /// <summary>A request id starts with the last five digits of its sender's id.</summary>
+        string RequestId(string from)
+        {
+            return from.Substring(from.Length - 5) + (++lastId);
+        }
+
+        /// <summary>The request of this id: one of this launch, or one the user sent in an earlier launch (the graph
+        /// keeps no more than a launch), which is still pending with a friend who does not play, until deleted.</summary>
+        Request Find(string id)
+        {
+            Request r;
+            if (requests.TryGetValue(id, out r)) return r.To == Me.Id || r.From == Me.Id ? r : null;
+            string[] p = id.Split('_');
+            if (p.Length != 2 || !p[0].StartsWith(Me.Id.Substring(Me.Id.Length - 5)) || !users.ContainsKey(p[1]) || users[p[1]].Plays || deleted.Contains(id))
+                return null;
+            return new Request { Id = id, From = Me.Id, To = p[1] };
         }
 
         public static JsonNode Fail(string message, string type, int code)
@@ -150,7 +170,8 @@ namespace Facebook.Unity
             var o = new JsonObject {
                 ["id"] = r.Id, ["application"] = new JsonObject { ["id"] = AppId, ["name"] = "Warlands" },
                 ["from"] = new JsonObject { ["id"] = r.From, ["name"] = users[r.From].Name },
-                ["to"] = new JsonObject { ["id"] = r.To, ["name"] = users[r.To].Name }, ["message"] = r.Message };
+                ["to"] = new JsonObject { ["id"] = r.To, ["name"] = users[r.To].Name } };
+            if (r.Message != null) o["message"] = r.Message;
             if (r.Data != null) o["data"] = r.Data;
             if (r.ActionType != null) o["action_type"] = r.ActionType;
             if (r.ObjectId != null) o["object"] = new JsonObject { ["id"] = r.ObjectId, ["title"] = r.ObjectId };
@@ -182,8 +203,8 @@ namespace Facebook.Unity
             if (method == HttpMethod.GET)
             {
                 if (path.Length == 1 && user != null) return UserJson(user, fields);
-                if (path.Length == 1 && requests.ContainsKey(path[0]) && (requests[path[0]].To == Me.Id || requests[path[0]].From == Me.Id))
-                    return RequestJson(requests[path[0]]);
+                if (path.Length == 1 && Find(path[0]) != null)
+                    return RequestJson(Find(path[0]));
                 if (path.Length == 2 && user == Me && path[1] == "friends")
                     return new JsonObject { ["data"] = Array(Friends.Select(f => (JsonNode)UserJson(f, fields))),
                         ["summary"] = new JsonObject { ["total_count"] = Friends.Count } };
@@ -200,9 +221,10 @@ namespace Facebook.Unity
             }
             if (method == HttpMethod.DELETE)
             {
-                if (path.Length == 1 && requests.ContainsKey(path[0]) && (requests[path[0]].To == Me.Id || requests[path[0]].From == Me.Id))
+                if (path.Length == 1 && Find(path[0]) != null)
                 {
                     requests.Remove(path[0]);
+                    deleted.Add(path[0]);
                     return new JsonObject { ["success"] = true };
                 }
                 return Fail("(#100) Invalid request id '" + path[0] + "'", "OAuthException", 100);
@@ -236,13 +258,12 @@ namespace Facebook.Unity
             return Fail("(#803) Unknown path components: /" + parts[0].Trim('/'), "OAuthException", 803);
         }
 
-        /// <summary>A post on the user's wall (or a friend's): its id, as the share dialogs answer.</summary>
+        /// <summary>A post on the user's wall (or a friend's), printed: its id, as the share dialogs answer.</summary>
         public JsonNode Post(AccessToken token, string toId, Uri link, string title, string description)
         {
             if (token == null) return NoToken();
             if (toId != null && !users.ContainsKey(toId)) return Fail("(#100) Invalid id " + toId, "OAuthException", 100);
             string id = (toId ?? Me.Id) + "_" + (++lastId);
-            Posts.Add(id + " " + link + " " + title);
             UnityEngine.Debug.Log("[facebook] " + Me.Name + " shared " + link + " (" + title + ")");
             return new JsonObject { ["postId"] = id };
         }
@@ -256,7 +277,7 @@ namespace Facebook.Unity
                 : Friends.Select(f => f.Id).Where(id => excludeIds == null || !excludeIds.Contains(id)).Take(maxRecipients ?? int.MaxValue).ToList();
             if (recipients.Count == 0 || recipients.Any(id => id == Me.Id || !users.ContainsKey(id)))
                 return Fail("(#100) Invalid recipients", "OAuthException", 100);
-            string requestId = (++lastId).ToString();
+            string requestId = RequestId(Me.Id);
             foreach (string id in recipients)
             {
                 var r = new Request { Id = requestId + "_" + id, From = Me.Id, To = id, Message = message, Data = data, ActionType = actionType, ObjectId = objectId };

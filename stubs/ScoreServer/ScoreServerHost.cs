@@ -223,6 +223,7 @@ namespace ScoreServer
             passwords[p.PlayerUsername] = s.PlayerPassword;
             players[p.PlayerUsername] = p;
             Copy(s, p);
+            // A player registered without a platform (the platform and Facebook logins send none) is a global one.
             if (string.IsNullOrEmpty(p.PlayerPlatform)) p.PlayerPlatform = "GLOBAL";
             return p;
         }

@@ -27,8 +27,6 @@ namespace UnityEngine
         public static bool QuitRequested { get; internal set; }
         /// <summary>Exceptions thrown by scripts in lifecycle calls, coroutines, Invoke and SendMessage (logged, as Unity does).</summary>
         public static readonly List<Exception> Errors = new List<Exception>();
-        /// <summary>When set, script exceptions are rethrown instead of logged.</summary>
-        public static bool ThrowOnError { get; set; }
         /// <summary>Raised by Reset, so that other stand-ins can forget their static state.</summary>
         public static event Action OnReset;
         static bool InFrame;
@@ -90,9 +88,6 @@ namespace UnityEngine
             dirty = true;
             return go;
         }
-
-        /// <summary>Finds a scene object by name or path, inactive ones too (GameObject.Find sees active ones only).</summary>
-        public static GameObject Find(string path) { return FindPath(path, true); }
 
         // ---- registry ----
         internal static long NextOrder() { return ++orderCounter; }
@@ -181,7 +176,6 @@ namespace UnityEngine
         static void Report(Exception e)
         {
             Errors.Add(e);
-            if (ThrowOnError) System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e).Throw();
             Debug.LogException(e);
         }
 

@@ -1,0 +1,182 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Job 12 and the global grids of job 11: the score server client (NQGameCeneter, NQGame) against the stand-in.</summary>
+public class ServerTests : IDisposable
+{
+    static NQGameCeneter Qgc => NQGameCeneter.Instance;
+
+    static void Boot()
+    {
+        Environment.SetEnvironmentVariable("GAME_GOOGLE_FAIL", "1");
+        PlayerPrefs.DeleteAll();
+        SceneBuilder.Build();
+        FrameDriver.Run(0.5f);
+    }
+
+    public void Dispose()
+    {
+        Environment.SetEnvironmentVariable("GAME_GOOGLE_FAIL", null);
+    }
+
+    /// <summary>Runs one client call and the frames its answer needs; returns what its callback got.</summary>
+    static QGCActionData Call(Action<Action<QGCActionData>> call)
+    {
+        QGCActionData got = null;
+        call(a => got = a);
+        for (int i = 0; i < 10 && got == null; i++) FrameDriver.Step(1f / 30f);
+        Assert.NotNull(got);
+        return got;
+    }
+
+    static void Register(string name, int score = -1)
+    {
+        Assert.Null(Call(cb => Qgc.Register("ANDROID" + name, "pw", name, cb)).QGCRegisterEvent.ErrorInfo);
+        if (score >= 0) Assert.Null(Call(cb => Qgc.SubmitScore(score, SceneBuilder.LeaderboardId, cb)).QGCGetPlayerScoreEvent.ErrorInfo);
+    }
+
+    [Fact]
+    public void ANewPlayerRegistersSubmitsAndIsListedOnTheGlobalBoard()
+    {
+        Boot();
+        Register("ann", 90);
+        GameObject.Find("NQGame").SendMessage("LoginAs", "bob secret");
+        FrameDriver.Run(0.5f);
+        Assert.True(NQGame.Instance.IsAuthed);
+        Assert.Equal("ANDROIDbob", Qgc.Player.PlayerUsername);
+
+        GameObject.Find("Map/Level1").SendMessage("LevelClick");
+        FrameDriver.Run(0.1f);
+        GameController gc = GameController.Instance;
+        gc.SelectedLevel.GetCastleControllers(gc.Players[1].PlayerId)[0].Capture(gc.RealPlayer, 1);
+        FrameDriver.Run(1.5f);
+        string total = GlobalController.Instance.GetTotalScore().ToString();
+        Assert.True(int.Parse(total) > 90);
+        GameObject.Find("Leaderboards").SendMessage("Open");
+        LBViewItem[] rows = GameObject.Find("Leaderboards/Global").GetComponentsInChildren<LBViewItem>();
+        Assert.Equal(new[] { "bob " + total, "ann 90" }, rows.Select(r => r.UserName.text + " " + r.UserScore.text));
+        Assert.Equal("GlobalIcon", rows[0].PlatformIco.spriteName);
+        Assert.Contains("Global 1. bob " + total + " [GlobalIcon]", SceneBuilder.Current.Screen());
+    }
+
+    [Fact]
+    public void AFirstLoginFailsThenTheRegisteredPlayerLogsInAndAWrongPasswordFails()
+    {
+        Boot();
+        QGCLoginEvent first = Call(cb => Qgc.Login("ANDROIDcid", "pw", cb)).QGCLoginEvent;
+        Assert.Equal("401 Unauthorized", first.ErrorInfo.ErrorMessage);
+        Assert.False(Qgc.IsLoggedIn());
+        Register("cid");
+        Assert.Equal("cid", Qgc.Player.PlayerDisplayName);
+        Assert.Equal("ANDROID", Qgc.Player.PlayerPlatform);
+        Assert.NotNull(Call(cb => Qgc.Register("ANDROIDcid", "other", "cid2", cb)).QGCRegisterEvent.ErrorInfo);
+
+        NQGame.Instance.Login("cid", "pw");
+        FrameDriver.Run(0.2f);
+        Assert.True(NQGame.Instance.IsAuthed);
+        NQGame.Instance.Login("cid", "nope");
+        FrameDriver.Run(0.2f);
+        Assert.False(NQGame.Instance.IsAuthed);
+    }
+
+    [Fact]
+    public void ANegativeScoreIsRefusedByTheClient()
+    {
+        Boot();
+        Register("dan");
+        bool answered = false;
+        Qgc.SubmitScore(-5, SceneBuilder.LeaderboardId, a => answered = true);
+        FrameDriver.Run(0.2f);
+        Assert.False(answered);
+        Assert.Empty(Call(cb => Qgc.GetAllScores(SceneBuilder.LeaderboardId, cb)).QGCGetAllScoresEvent.PlayerScores);
+    }
+
+    [Fact]
+    public void EveryCallFailingOverHttpGivesItsEventWithErrorInfo()
+    {
+        Boot();
+        Register("eve");
+        Qgc.BaseUrl += "/gone";
+        Action<Action<QGCActionData>>[] calls =
+        {
+            cb => Qgc.Login("ANDROIDeve", "pw", cb), cb => Qgc.Register("ANDROIDx", "pw", "x", cb),
+            cb => Qgc.UpdatePlayer("pw", "eve", "", "", "", "", "", "", cb), cb => Qgc.GetPlayerProfile(cb),
+            cb => Qgc.UpdatePlayerProfile("{}", cb), cb => Qgc.SubmitScore(1, cb), cb => Qgc.GetPlayerScore(cb),
+            cb => Qgc.GetAllScores(cb), cb => Qgc.GetAllAchievements(cb), cb => Qgc.GetAchievement("1", cb),
+            cb => Qgc.UnlockAchievement("1", cb), cb => Qgc.SubmitAchievement("1", 1, cb),
+            cb => Qgc.CheckSKU(new QGCIap(), cb),
+        };
+        foreach (var call in calls)
+        {
+            QGCActionData a = Call(call);
+            object evt = typeof(QGCActionData).GetProperties().Select(p => p.GetValue(a)).Single(v => v != null);
+            QGCErrorInfo error = (QGCErrorInfo)evt.GetType().GetProperty("ErrorInfo").GetValue(evt);
+            Assert.Equal("404 Not Found", error.ErrorMessage);
+        }
+    }
+
+    [Fact]
+    public void AchievementsAndTheProfileAreKeptPerPlayer()
+    {
+        Boot();
+        Register("hal");
+        GameAchievement ach = GlobalController.Instance.GameAchievements[0];
+        string code = ach.Id.ToString();
+        QGCAchievementProgress p = Call(cb => Qgc.SubmitAchievement(code, ach.ActivationAmmount - 1, cb)).QGCAchievementSubmitEvent.AchievementProgress;
+        Assert.False(p.AchievementUnlocked);
+        Assert.True(Call(cb => Qgc.SubmitAchievement(code, 1, cb)).QGCAchievementSubmitEvent.AchievementProgress.AchievementUnlocked);
+        Assert.True(Call(cb => Qgc.GetAchievement(code, cb)).QGCGetPlayerAchievementEvent.Achievement.AchievementUnlocked);
+        var all = Call(cb => Qgc.GetAllAchievements(cb)).QGCGetAllAchievementsEvent.Achievements;
+        Assert.Equal(GlobalController.Instance.GameAchievements.Count, all.Count);
+        Assert.Single(all, a => a.AchievementUnlocked);
+        Assert.NotNull(Call(cb => Qgc.GetPlayerProfile(cb)).QGCGetPlayerProfileEvent.ErrorInfo);
+        Call(cb => Qgc.UpdatePlayerProfile("{\"lvl\":3}", cb));
+        Assert.Equal("{\"lvl\":3}", Call(cb => Qgc.GetPlayerProfile(cb)).QGCGetPlayerProfileEvent.PlayerProfile.Profile);
+
+        Register("ivy");
+        Assert.Null(Call(cb => Qgc.UnlockAchievement(code, cb)).QGCAchievementUnlockedEvent.ErrorInfo);
+        Assert.Equal("Ivy", Call(cb => Qgc.UpdatePlayer("pw", "Ivy", "", "", "", "", "", "", cb)).QGCUpdatePlayerEvent.Player.PlayerDisplayName);
+        Assert.Equal("404 Not Found", Call(cb => Qgc.GetPlayerProfile(cb)).QGCGetPlayerProfileEvent.ErrorInfo.ErrorMessage);
+    }
+
+    [Fact]
+    public void ThePurchaseCheckIsRefused()
+    {
+        Boot();
+        QGCIap iap = new QGCIap { SKU = "iap_1", Signature = "sig", Data = "{}", Valid = true };
+        QGCIapCheckEvent e = Call(cb => Qgc.CheckSKU(iap, cb)).QGCIapCheckEvent;
+        Assert.Null(e.Answer);
+        Assert.Equal("403 Forbidden", e.ErrorInfo.ErrorMessage);
+    }
+
+    [Fact]
+    public void ScorePagesAreListedBestFirst()
+    {
+        Boot();
+        int[] scores = { 30, 50, 10, 40, 20 };
+        for (int i = 0; i < scores.Length; i++) Register("p" + i, scores[i]);
+        Assert.Equal(20, Call(cb => Qgc.SubmitScore(1, cb)).QGCGetPlayerScoreEvent.PlayerScore.PlayerScore);
+        Func<int, string> page = n => string.Join(",", Call(cb => Qgc.GetAllScores(SceneBuilder.LeaderboardId, n, 2, cb))
+            .QGCGetAllScoresEvent.PlayerScores.Select(s => s.PlayerDisplayName + s.PlayerScore));
+        Assert.Equal("p150,p340", page(0));
+        Assert.Equal("p030,p420", page(1));
+        Assert.Equal("p210", page(2));
+        Assert.Equal("", page(3));
+    }
+
+    [Fact]
+    public void TheGlobalAndMultiplayerBoardsAreKeptApart()
+    {
+        Boot();
+        Register("fay", 300);
+        Register("gus", 100);
+        Assert.Null(Call(cb => Qgc.SubmitScore(700, SceneBuilder.MLeaderboardId, cb)).QGCGetPlayerScoreEvent.ErrorInfo);
+        NQGame.Instance.Login("gus", "pw");
+        FrameDriver.Run(0.2f);
+        Assert.Equal(new[] { "fay 300", "gus 100" }, NQGame.Instance.GameScores.Select(d => d.UserName + " " + d.UserScore));
+        Assert.Equal(new[] { "gus 700" }, NQGame.Instance.GameMScores.Select(d => d.UserName + " " + d.UserScore));
+        Assert.Equal(100, Call(cb => Qgc.GetPlayerScore(SceneBuilder.LeaderboardId, cb)).QGCGetPlayerScoreEvent.PlayerScore.PlayerScore);
+    }
+}
