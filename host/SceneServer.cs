@@ -10,9 +10,9 @@ using UnityEngine;
 /// </summary>
 public partial class SceneBuilder
 {
-    public const string GameKey = "warlands";
-    public const string LeaderboardId = "warlands.best_scores";
-    public const string MLeaderboardId = "warlands.multiplayer_scores";
+    public const string GameKey = "castles";
+    public const string LeaderboardId = "castles.best_scores";
+    public const string MLeaderboardId = "castles.multiplayer_scores";
 
     /// <summary>The score server stand-in of the scene built last (null when GAME_SERVER names a server).</summary>
     public static global::ScoreServer.ScoreServerHost ScoreServerStandIn;
@@ -53,7 +53,6 @@ public partial class SceneBuilder
         row.UserScore = Label("Score", row.transform);
         row.PlatformIco = Sprite("Platform", row.transform);
         view.LBItemPrefab = Prefab(row).gameObject;
-        lb.AddComponent<LeaderboardsButton>();
     }
 
     partial void ScreenServer(StringBuilder sb)
@@ -131,14 +130,5 @@ public class ScoreServerAccount : MonoBehaviour
                 NQGame.Instance.Login(name, password);
             });
         });
-    }
-}
-
-/// <summary>Host helper on Leaderboards: the menu button that opens the leaderboards window (`send Leaderboards Open`).</summary>
-public class LeaderboardsButton : MonoBehaviour
-{
-    public void Open()
-    {
-        UIWindow.GetWindow(DialogController.LEADERBOARDS_DLG).Show();
     }
 }

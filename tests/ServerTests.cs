@@ -54,7 +54,7 @@ public class ServerTests : IDisposable
         FrameDriver.Run(1.5f);
         string total = GlobalController.Instance.GetTotalScore().ToString();
         Assert.True(int.Parse(total) > 90);
-        GameObject.Find("Leaderboards").SendMessage("Open");
+        GameObject.Find("Dialogs").SendMessage("ShowWindow", DialogController.LEADERBOARDS_DLG);
         LBViewItem[] rows = GameObject.Find("Leaderboards/Global").GetComponentsInChildren<LBViewItem>();
         Assert.Equal(new[] { "bob " + total, "ann 90" }, rows.Select(r => r.UserName.text + " " + r.UserScore.text));
         Assert.Equal("GlobalIcon", rows[0].PlatformIco.spriteName);

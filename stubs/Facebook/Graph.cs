@@ -168,7 +168,7 @@ namespace Facebook.Unity
         JsonObject RequestJson(Request r)
         {
             var o = new JsonObject {
-                ["id"] = r.Id, ["application"] = new JsonObject { ["id"] = AppId, ["name"] = "Warlands" },
+                ["id"] = r.Id, ["application"] = new JsonObject { ["id"] = AppId, ["name"] = "Castle game" },
                 ["from"] = new JsonObject { ["id"] = r.From, ["name"] = users[r.From].Name },
                 ["to"] = new JsonObject { ["id"] = r.To, ["name"] = users[r.To].Name } };
             if (r.Message != null) o["message"] = r.Message;

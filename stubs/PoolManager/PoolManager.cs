@@ -68,7 +68,7 @@ namespace PathologicalGames
             inst.rotation = rot;
             spawned[inst] = prefabName;
             inst.gameObject.SetActive(true);
-            inst.gameObject.SendMessage("OnSpawned", SendMessageOptions.DontRequireReceiver);
+            inst.gameObject.SendMessage("OnSpawned", null, SendMessageOptions.DontRequireReceiver);
             return inst;
         }
 
@@ -76,7 +76,7 @@ namespace PathologicalGames
         {
             despawnAt.Remove(instance);
             if (instance == null || !spawned.Remove(instance)) return;
-            instance.gameObject.SendMessage("OnDespawned", SendMessageOptions.DontRequireReceiver);
+            instance.gameObject.SendMessage("OnDespawned", null, SendMessageOptions.DontRequireReceiver);
             instance.gameObject.SetActive(false);
             despawned.Add(instance);
         }
