@@ -85,7 +85,7 @@ public class AndroidStoreManager : MonoBehaviour {
 			for(int i = 0; i < AndroidInAppPurchaseManager.Instance.Inventory.Products.Count; i++){
 				GoogleProductTemplate prod = AndroidInAppPurchaseManager.Instance.Inventory.Products[i];
 				
-				storePrices[prod.SKU] = prod.Price+" " + prod.PriceCurrencyCode;
+				storePrices.Add(prod.SKU, prod.Price+" " + prod.PriceCurrencyCode);
 				if (OnStoreProductLoaded != null) {
 					OnStoreProductLoaded(prod.SKU, storePrices[prod.SKU]);
 				}

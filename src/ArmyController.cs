@@ -17,7 +17,7 @@ public class ArmyController : MonoBehaviour
     /// <summary>
     /// Leaders closer than this meet and fight.
     /// </summary>
-    public float CollisionDistance = 2f;
+    private const float CollisionDistance = 2f;
 
     private int Soldiers;
 
@@ -47,7 +47,7 @@ public class ArmyController : MonoBehaviour
         GameObject leaderObject = new GameObject("Leader");
         leaderObject.transform.parent = armyObject.transform;
         army.Leader = leaderObject.AddComponent<SoldierController>();
-        army.Leader.Init(army, route.Route[0]);
+        army.Leader.Init(route.Route[0]);
         owner.SpawnedArmies++;
         level.Armies.Add(army);
         return army;
@@ -85,7 +85,7 @@ public class ArmyController : MonoBehaviour
     /// <summary>
     /// Point of the route at a distance from its start.
     /// </summary>
-    public Vector3 GetRoutePoint(float distance)
+    private Vector3 GetRoutePoint(float distance)
     {
         List<Vector3> points = Route.Route;
         for (int i = 0; i < points.Count - 1; i++)
@@ -99,12 +99,12 @@ public class ArmyController : MonoBehaviour
     }
 
     /// <summary>
-    /// Marches while the match runs and the leader is not held by a fight; meets enemy armies on
-    /// the way (GameController.BattleSolver decides) and reaches the target castle at the end.
+    /// Marches while the match runs; meets enemy armies on the way (both leaders stop and
+    /// GameController.BattleSolver decides) and reaches the target castle at the end.
     /// </summary>
     void Update()
     {
-        if (Despawned || GameController.Instance.GameState != GameState.Started || Leader.SoldierCollision)
+        if (Despawned || GameController.Instance.GameState != GameState.Started)
             return;
 
         float step = GameController.Instance.GetPlayerStat(Owner.PlayerId, (int)PlayerStatsType.Speed) * Time.deltaTime;
@@ -117,10 +117,10 @@ public class ArmyController : MonoBehaviour
             Leader.SoldierCollision = true;
             enemy.Leader.SoldierCollision = true;
             GameController.Instance.BattleSolver(this, enemy);
-            if (!Despawned && !enemy.Despawned && Leader.SoldierCollision && enemy.Leader.SoldierCollision)
+            if (!Despawned && !enemy.Despawned)
             {
-                // Neither side's net was at or below 0, so BattleSolver took no soldiers: the
-                // fight is undecided and both march on.
+                // Neither side's net was at or below 0, so BattleSolver took no soldiers and
+                // released neither leader: the fight is undecided and both march on.
                 Undecided.Add(enemy);
                 enemy.Undecided.Add(this);
                 Leader.SoldierCollision = false;

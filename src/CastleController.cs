@@ -32,17 +32,9 @@ public class CastleController : MonoBehaviour
     }
 
     /// <summary>
-    /// Castle bonuses of the model (an empty list when the data has none).
+    /// Castle bonuses of the model.
     /// </summary>
-    public List<CastleBonus> CastleBonuses
-    {
-        get
-        {
-            if (CastleModel.CastleBonuses == null)
-                CastleModel.CastleBonuses = new List<CastleBonus>();
-            return CastleModel.CastleBonuses;
-        }
-    }
+    public List<CastleBonus> CastleBonuses => CastleModel.CastleBonuses;
 
     public bool IsInitialized => CastleModel != null;
 
@@ -85,8 +77,6 @@ public class CastleController : MonoBehaviour
     public float GetGrowTime()
     {
         float regen = GameController.Instance.GetPlayerStat(Owner.PlayerId, (int)PlayerStatsType.Regen);
-        if (regen <= 0)
-            return float.MaxValue;
         return Mathf.Max(PlayerStats.baseHpTime / regen, PlayerStats.minHpTime);
     }
 
@@ -158,7 +148,7 @@ public class CastleController : MonoBehaviour
         }
         else
         {
-            int left = Mathf.Clamp(Mathf.RoundToInt(ownerNet / ownerDef), 1, Mathf.Max(garrison, 1));
+            int left = Mathf.Clamp(Mathf.RoundToInt(ownerNet / ownerDef), 1, garrison);
             attacker.PlayerGameStats.UnitsKilled += garrison - left;
             Owner.PlayerGameStats.UnitsKilled += attackers;
             Soldiers = left;
@@ -193,7 +183,7 @@ public class CastleController : MonoBehaviour
 
     private void UpdateHUD()
     {
-        if (CastleView == null || CastleView.CastleHUD == null || !IsInitialized)
+        if (!IsInitialized)
             return;
         CastleView.CastleHUD.ArmyNr.text = _Soldiers.ToString();
         CastleView.CastleHUD.Capacity.fillAmount = Mathf.Clamp01((float)_Soldiers / CastleModel.SoldiersCapacity);

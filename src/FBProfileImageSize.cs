@@ -3,8 +3,5 @@
 /// </summary>
 public enum FBProfileImageSize
 {
-	square,
-	small,
-	normal,
-	large
+	square
 }

@@ -26,22 +26,23 @@ public class FBPurchasesResult : FBResult
 public class FBPurchase
 {
 	public string ProductId { get; private set; }
-	public string PurchaseToken { get; private set; }
 	/// <summary>
 	/// Set when the payment did not go through; such a purchase is not consumed.
 	/// </summary>
 	public string ErrorMessage { get; private set; }
 
+	string purchaseToken;
+
 	public FBPurchase(JToken json)
 	{
 		ProductId = (string)json["product_id"];
-		PurchaseToken = (string)json["purchase_token"];
+		purchaseToken = (string)json["purchase_token"];
 		ErrorMessage = (string)json["error_message"];
 	}
 
 	public void Consume(Action<FBConsumeResult> callback)
 	{
-		FB.API("/" + PurchaseToken + "/consume", HttpMethod.POST, (IGraphResult result) => {
+		FB.API("/" + purchaseToken + "/consume", HttpMethod.POST, (IGraphResult result) => {
 			if (callback != null)
 				callback(new FBConsumeResult(result.RawResult, result.Error, ProductId));
 		});

@@ -2,12 +2,10 @@ using System;
 using Newtonsoft.Json.Linq;
 
 /// <summary>
-/// Answer of one NQFacebook call: the SDK's raw text and its error. Subclasses read their data from the raw JSON.
+/// Answer of one NQFacebook call, from the SDK's raw text and its error. Subclasses read their data from the raw JSON.
 /// </summary>
 public class FBResult
 {
-	public string RawResult { get; private set; }
-
 	/// <summary>
 	/// The SDK's error; when it gave none, the message of an error object in the JSON, or "Cancelled" when the
 	/// player closed the dialog, so listeners tell success from failure and cancel by this alone.
@@ -21,7 +19,6 @@ public class FBResult
 
 	public FBResult(string rawResult, string error)
 	{
-		RawResult = rawResult;
 		Error = error;
 		try {
 			Json = JObject.Parse(rawResult);

@@ -3,14 +3,10 @@
 /// </summary>
 public class FBShareLinkResult : FBResult
 {
-	public string PostId { get; private set; }
-
-	public bool IsSucceeded {
-		get { return string.IsNullOrEmpty(Error) && !string.IsNullOrEmpty(PostId); }
-	}
+	public bool IsSucceeded { get; private set; }
 
 	public FBShareLinkResult(string rawResult, string error) : base(rawResult, error)
 	{
-		PostId = (string)(Json["postId"] ?? Json["id"]);
+		IsSucceeded = string.IsNullOrEmpty(Error) && !string.IsNullOrEmpty((string)(Json["postId"] ?? Json["id"]));
 	}
 }

@@ -140,7 +140,7 @@ public static class GameDB
     /// <summary>
     /// ObscuredPrefs key of the saved profile (BinaryFormatter bytes as base64).
     /// </summary>
-    public const string PlayerConfKey = "PlayerConf";
+    const string PlayerConfKey = "PlayerConf";
 
     /// <summary>
     /// Reads Resources/Data/<paramref name="name"/> with XmlSerializer; T is one of the XML roots

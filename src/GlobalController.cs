@@ -25,11 +25,6 @@ public class GlobalController : Singleton<GlobalController>
     public List<GameAchievement> GameAchievements { get; set; }
     public PlayerConf PlayerConf { get; set; }
 
-    /// <summary>
-    /// The match statistics last appended by SetGameStatistics.
-    /// </summary>
-    public GameStatistics LastGameStatistics { get; private set; }
-
     public List<Mission> GameMissions
     {
         get { return GameMissionsContainer.Missions; }
@@ -151,7 +146,6 @@ public class GlobalController : Singleton<GlobalController>
     public void SetGameStatistics(GameStatistics gs)
     {
         PlayerConf.GamePlayStatistics.Append(gs);
-        LastGameStatistics = gs;
         SaveState();
     }
 

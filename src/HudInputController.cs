@@ -2,21 +2,17 @@ using UnityEngine;
 
 /// <summary>
 /// Turns the human's taps in a match into castle selection and attacks, and sets the camera zoom.
-/// A tap on a castle reaches CastleTap with the castle's id, a tap on the ground reaches
-/// GroundTap.
+/// A tap on a castle reaches CastleTap with the castle's id.
 /// </summary>
 public class HudInputController : MonoBehaviour
 {
     public CastleSelectionController _CastleSelectionController = new CastleSelectionController();
-
-    public float Zoom { get; private set; }
 
     /// <summary>
     /// Sets the match camera's distance.
     /// </summary>
     public void UpdateZoom(float zoom)
     {
-        Zoom = zoom;
         GameController.Instance.rtsCamera.Distance = zoom;
     }
 
@@ -28,7 +24,7 @@ public class HudInputController : MonoBehaviour
     public void CastleTap(int CastleId)
     {
         GameController gc = GameController.Instance;
-        if (gc.GameState != GameState.Started || gc.SelectedLevel == null)
+        if (gc.GameState != GameState.Started)
             return;
         CastleController castle = gc.SelectedLevel.GetCastle(CastleId);
         if (castle == null || !castle.IsInitialized)
@@ -51,13 +47,5 @@ public class HudInputController : MonoBehaviour
             gc.SelectedLevel.StartAttack(gc.RealPlayer, castle, _CastleSelectionController.SelectedCastles);
             _CastleSelectionController.Clear();
         }
-    }
-
-    /// <summary>
-    /// A tap on the ground drops the selection.
-    /// </summary>
-    public void GroundTap()
-    {
-        _CastleSelectionController.Clear();
     }
 }

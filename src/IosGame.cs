@@ -157,7 +157,7 @@ public class IosGame : Singleton<IosGame> {
     void OnLeadrboardInfoLoaded(GK_LeaderboardResult result) {
         if (result.IsSucceeded) {
             GK_Score curScore = result.Leaderboard.GetCurrentPlayerScore(GK_TimeSpan.ALL_TIME, GK_CollectionType.FRIENDS);
-            if (curScore != null) Debug.Log("IosGame: Leaderboard " + curScore.LeaderboardId + " Score: " + curScore.LongScore + " Rank:" + curScore.Rank);
+            Debug.Log("IosGame: Leaderboard " + curScore.LeaderboardId + " Score: " + curScore.LongScore + " Rank:" + curScore.Rank);
             // Once leaderboard info arrives, the score list is requested, so scores load right
             // after authentication.
             GameCenterManager.LoadScore(LEADERBOARD_ID, 1, SCORES_TO_LOAD, GK_TimeSpan.ALL_TIME, GK_CollectionType.FRIENDS);

@@ -39,7 +39,7 @@ public class IosStoreManager : MonoBehaviour {
 				QGCIap iap = new QGCIap { SKU = result.ProductIdentifier, Data = result.Receipt, Valid = false };
 				NQGameCeneter.Instance.CheckSKU(iap, (act) => {
 					QGCIapCheckEvent e = act.QGCIapCheckEvent;
-					QGCIap answer = (e == null || e.ErrorInfo != null) ? null : Newtonsoft.Json.JsonConvert.DeserializeObject<QGCIap>(QGCUtils.XORdecrypt(e.Answer, "YOUR_IAP_CHECK_KEY"));
+					QGCIap answer = e.ErrorInfo != null ? null : Newtonsoft.Json.JsonConvert.DeserializeObject<QGCIap>(QGCUtils.XORdecrypt(e.Answer, "YOUR_IAP_CHECK_KEY"));
 					if (answer != null && answer.Valid && answer.SKU == iap.SKU) {
 						if (OnIapPurchaseSuccess != null) OnIapPurchaseSuccess(iap.SKU);
 					} else if (OnIapPurchaseFail != null) {

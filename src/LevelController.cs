@@ -36,7 +36,6 @@ public class LevelController : MonoBehaviour
     void Awake()
     {
         Castles = new List<CastleController>(GetComponentsInChildren<CastleController>());
-        AttackAllowed = true;
     }
 
     /// <summary>
@@ -54,14 +53,8 @@ public class LevelController : MonoBehaviour
         }
 
         GameController gc = GameController.Instance;
-        Castles = new List<CastleController>(GetComponentsInChildren<CastleController>());
         AttackAllowed = true;
         IsRunning = true;
-        for (int i = 0; i < gc.Players.Count; i++)
-        {
-            gc.Players[i].OwnedCastles = 0;
-        }
-
         for (int i = 0; i < LevelModel.Castles.Count; i++)
         {
             CastleModel model = LevelModel.Castles[i];
@@ -86,16 +79,15 @@ public class LevelController : MonoBehaviour
     }
 
     /// <summary>
-    /// Runs the players' AI while the match runs.
+    /// Runs the players' AI (CustomUpdate acts only while the match is started).
     /// </summary>
     void Update()
     {
-        GameController gc = GameController.Instance;
-        if (!IsRunning || gc.SelectedLevel != this || gc.GameState != GameState.Started)
+        if (!IsRunning)
             return;
-        for (int i = 0; i < gc.Players.Count; i++)
+        for (int i = 0; i < GameController.Instance.Players.Count; i++)
         {
-            gc.Players[i].CustomUpdate();
+            GameController.Instance.Players[i].CustomUpdate();
         }
     }
 

@@ -7,15 +7,5 @@ public class QGCAchievement
 	{
 	}
 
-	/// <summary>
-	/// Achievement key as specified in the admin portal.
-	/// </summary>
-	public string AchievementCode { get; set; }
-
-	/// <summary>
-	/// Points needed to unlock it.
-	/// </summary>
-	public double AchievementUnlockPoints { get; set; }
-
 	public bool AchievementUnlocked { get; set; }
 }

@@ -7,12 +7,5 @@ public class QGCAchievementProgress
 	{
 	}
 
-	public string AchievementCode { get; set; }
-
-	/// <summary>
-	/// Points earned so far.
-	/// </summary>
-	public double AchievementPoints { get; set; }
-
 	public bool AchievementUnlocked { get; set; }
 }

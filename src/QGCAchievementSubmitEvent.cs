@@ -5,12 +5,8 @@ public class QGCAchievementSubmitEvent
 {
 	public QGCAchievementSubmitEvent (QGCAchievementProgressResponse response)
 	{
-		if (response != null) {
-			AchievementProgress = response.objectContainer;
-			ErrorInfo = response.ErrorInfo;
-		} else {
-			ErrorInfo = new QGCErrorInfo ("Empty answer");
-		}
+		AchievementProgress = response.objectContainer;
+		ErrorInfo = response.ErrorInfo;
 	}
 
 	public QGCAchievementProgress AchievementProgress { get; private set; }

@@ -5,12 +5,8 @@ public class QGCAchievementUnlockedEvent
 {
 	public QGCAchievementUnlockedEvent (QGCAchievementResponse response)
 	{
-		if (response != null) {
-			Achievement = response.objectContainer;
-			ErrorInfo = response.ErrorInfo;
-		} else {
-			ErrorInfo = new QGCErrorInfo ("Empty answer");
-		}
+		Achievement = response.objectContainer;
+		ErrorInfo = response.ErrorInfo;
 	}
 
 	public QGCAchievement Achievement { get; private set; }

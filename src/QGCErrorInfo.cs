@@ -9,9 +9,4 @@ public class QGCErrorInfo
 	}
 
 	public string ErrorMessage { get; set; }
-
-	public override string ToString ()
-	{
-		return ErrorMessage;
-	}
 }

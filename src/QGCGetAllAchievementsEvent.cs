@@ -1,21 +1,17 @@
-	using System.Collections.Generic;
+using System.Collections.Generic;
 
 /// <summary>
-	/// Result of a call, built from the server's answer (or from the error of a failed call).
-	/// </summary>
-	public class QGCGetAllAchievementsEvent
+/// Result of a call, built from the server's answer (or from the error of a failed call).
+/// </summary>
+public class QGCGetAllAchievementsEvent
+{
+	public QGCGetAllAchievementsEvent (QGCAllAchievementsResponse response)
 	{
-		public QGCGetAllAchievementsEvent (QGCAllAchievementsResponse response)
-		{
-			if (response != null) {
-				Achievements = response.objectContainer;
-				ErrorInfo = response.ErrorInfo;
-			} else {
-				ErrorInfo = new QGCErrorInfo ("Empty answer");
-			}
-		}
-
-		public List<QGCAchievement> Achievements { get; private set; }
-
-		public QGCErrorInfo ErrorInfo { get; private set; }
+		Achievements = response.objectContainer;
+		ErrorInfo = response.ErrorInfo;
 	}
+
+	public List<QGCAchievement> Achievements { get; private set; }
+
+	public QGCErrorInfo ErrorInfo { get; private set; }
+}

@@ -7,15 +7,8 @@ public class QGCGetAllScoresEvent
 {
 	public QGCGetAllScoresEvent (QGCAllScoresResponse response)
 	{
-		if (response != null) {
-			PlayerScores = response.objectContainer;
-			ErrorInfo = response.ErrorInfo;
-		} else {
-			ErrorInfo = new QGCErrorInfo ("Empty answer");
-		}
-		if (PlayerScores == null) {
-			PlayerScores = new List<QGCPlayerScore> ();
-		}
+		PlayerScores = response.objectContainer;
+		ErrorInfo = response.ErrorInfo;
 	}
 
 	public List<QGCPlayerScore> PlayerScores { get; private set; }

@@ -5,12 +5,8 @@ public class QGCGetPlayerAchievementEvent
 {
 	public QGCGetPlayerAchievementEvent (QGCAchievementResponse response)
 	{
-		if (response != null) {
-			Achievement = response.objectContainer;
-			ErrorInfo = response.ErrorInfo;
-		} else {
-			ErrorInfo = new QGCErrorInfo ("Empty answer");
-		}
+		Achievement = response.objectContainer;
+		ErrorInfo = response.ErrorInfo;
 	}
 
 	public QGCAchievement Achievement { get; private set; }

@@ -5,12 +5,8 @@ public class QGCGetPlayerScoreEvent
 {
 	public QGCGetPlayerScoreEvent (QGCPlayerScoreResponse response)
 	{
-		if (response != null) {
-			PlayerScore = response.objectContainer;
-			ErrorInfo = response.ErrorInfo;
-		} else {
-			ErrorInfo = new QGCErrorInfo ("Empty answer");
-		}
+		PlayerScore = response.objectContainer;
+		ErrorInfo = response.ErrorInfo;
 	}
 
 	public QGCPlayerScore PlayerScore { get; private set; }

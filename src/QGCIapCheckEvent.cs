@@ -5,12 +5,8 @@ public class QGCIapCheckEvent
 {
 	public QGCIapCheckEvent (QGCIapCheckResponse response)
 	{
-		if (response != null) {
-			Answer = response.objectContainer;
-			ErrorInfo = response.ErrorInfo;
-		} else {
-			ErrorInfo = new QGCErrorInfo ("Empty answer");
-		}
+		Answer = response.objectContainer;
+		ErrorInfo = response.ErrorInfo;
 	}
 
 	public string Answer { get; private set; }

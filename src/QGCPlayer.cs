@@ -9,11 +9,5 @@ public class QGCPlayer
 
 	public string PlayerUsername { get; set; }
 	public string PlayerDisplayName { get; set; }
-	public string PlayerFirstname { get; set; }
-	public string PlayerLastname { get; set; }
-	public string PlayerEmail { get; set; }
-	public string PlayerBirthdate { get; set; }
-	public string PlayerSex { get; set; }
-	public string PlayerPicture { get; set; }
 	public string PlayerPlatform { get; set; }
 }

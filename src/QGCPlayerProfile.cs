@@ -7,6 +7,5 @@ public class QGCPlayerProfile
 	{
 	}
 
-	public string GameId { get; set; }
 	public string Profile { get; set; }
 }

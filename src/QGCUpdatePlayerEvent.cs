@@ -5,12 +5,8 @@ public class QGCUpdatePlayerEvent
 {
 	public QGCUpdatePlayerEvent (QGCPlayerResponse response)
 	{
-		if (response != null) {
-			Player = response.objectContainer;
-			ErrorInfo = response.ErrorInfo;
-		} else {
-			ErrorInfo = new QGCErrorInfo ("Empty answer");
-		}
+		Player = response.objectContainer;
+		ErrorInfo = response.ErrorInfo;
 	}
 
 	public QGCPlayer Player { get; private set; }

@@ -5,12 +5,8 @@ public class QGCUpdatePlayerProfileEvent
 {
 	public QGCUpdatePlayerProfileEvent (QGCPlayerProfileResponse response)
 	{
-		if (response != null) {
-			PlayerProfile = response.objectContainer;
-			ErrorInfo = response.ErrorInfo;
-		} else {
-			ErrorInfo = new QGCErrorInfo ("Empty answer");
-		}
+		PlayerProfile = response.objectContainer;
+		ErrorInfo = response.ErrorInfo;
 	}
 
 	public QGCPlayerProfile PlayerProfile { get; private set; }

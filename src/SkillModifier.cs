@@ -19,18 +19,17 @@ public class SkillModifier {
 	}
 
 	/// <summary>
-	/// Value is a fraction; 0.05 shows as " +5% " followed by the localized bonus name. Percentages
-	/// print with 7 digits ("G7"), as floats printed under Unity, so 0.15 shows 15, not 15.000001.
+	/// Value is a fraction; 0.05 shows as " +5% " followed by the localized bonus name.
 	/// </summary>
 	public string GetDescription() {
 		string ret = string.Empty;
 		if(Value > 0) {
 			ret += " +";
-			ret += (Value * 100.0f).ToString("G7");
+			ret += (Value * 100.0f).ToString();
 			ret += "% ";
 		} else {
 			ret += " -";
-			ret += (-Value * 100.0f).ToString("G7");
+			ret += (Value * 100.0f).ToString();
 			ret += "% ";
 		}
 
@@ -104,7 +103,7 @@ public class SkillModifier {
 				// matching entry in the list.
 				if(Value > 0) {
 					ret += " +";
-					ret += (SkillModifiers[i].Value * 100.0f).ToString("G7");
+					ret += (SkillModifiers[i].Value * 100.0f).ToString();
 					ret += "% ";
 
 					ret += string.Empty;
@@ -113,18 +112,18 @@ public class SkillModifier {
 					ret += " <sprite=2>";
 					ret += "<#00FF00>";
 					ret += " +";
-					ret += (Value * 100.0f).ToString("G7");
+					ret += (Value * 100.0f).ToString();
 					ret += "%";
 					ret += "</color>";
 				} else {
 					ret += " -";
-					ret += (-SkillModifiers[i].Value * 100.0f).ToString("G7");
+					ret += (SkillModifiers[i].Value * 100.0f).ToString();
 					ret += "% ";
 
 					ret += " <sprite=2>";
 					ret += "<#00FF00>";
 					ret += " -";
-					ret += (-Value * 100.0f).ToString("G7");
+					ret += (Value * 100.0f).ToString();
 					ret += "%";
 					ret += "</color>";
 				}

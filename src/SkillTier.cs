@@ -27,7 +27,7 @@ public class SkillTier {
 	}
 
 	/// <summary>
-	/// Fraction in 0..1; the dialog shows it rounded to a whole percentage (0.6 is 60.000004 as a float).
+	/// Fraction in 0..1; the dialog shows it rounded up as a percentage.
 	/// </summary>
 	[XmlAttribute("UpgradeChance")]
 	public float UpgradeChance {

@@ -71,7 +71,7 @@ public class SkillTreeDialogManager : MonoBehaviour {
 		if(skillTierNr < Skill.SkillTiers.Count) {
 			SkillLvl.text = NextSkillTierNode.RequiredLevel.ToString();
 			SkillInfoFSM.FsmVariables.GetFsmFloat("enchantChance").Value = NextSkillTierNode.UpgradeChance;
-			SkillChance.text = (Mathf.RoundToInt(NextSkillTierNode.UpgradeChance * 100.0f) + "%").ToString();
+			SkillChance.text = (Mathf.CeilToInt(NextSkillTierNode.UpgradeChance * 100.0f) + "%").ToString();
 		}
 
 		string newTitle = LanguageManager.Instance.GetTextValue("Skill" + Skill.SkillId);
@@ -100,7 +100,7 @@ public class SkillTreeDialogManager : MonoBehaviour {
 		} else if(skillTierNr > 0) {
 			newTitle += " <#00FF00>+" + (skillTierNr + 1);
 
-			for(int i = 0; i < NextSkillTierNode.SkillModifiers.Count; i++) {
+			for(int i = 0; i < SkillTierNode.SkillModifiers.Count; i++) {
 				newDesc += NextSkillTierNode.SkillModifiers[i].GetComparedDescription(SkillTierNode.SkillModifiers);
 				newDesc += "\n";
 			}

@@ -22,6 +22,11 @@ public class SocialController : Singleton<SocialController>
     /// </summary>
     public WindowsGame WindowsGame;
 
+    /// <summary>
+    /// The ending match that CalculateAchievements has counted.
+    /// </summary>
+    GameStatistics countedMatch;
+
     public string GoogleURL
     {
         get { return "https://play.google.com/store/apps/details?id=" + Application.identifier; }
@@ -145,19 +150,22 @@ public class SocialController : Singleton<SocialController>
     }
 
     /// <summary>
-    /// Statistics of the match that GameController.EndGame is ending, which it has not yet
-    /// appended to the totals (it calls CalculateAchievements before SetGameStatistics); null
-    /// outside EndGame: no match, a match already appended, or one quit (StopGame clears Players).
+    /// Statistics of the won match that GameController.EndGame is ending, which it has not yet
+    /// appended to the totals (it calls CalculateAchievements before SetGameStatistics): the
+    /// match is over, the human alive and the match not counted here before. Null otherwise: no
+    /// match, one running, one lost or quit (EndGame appends a loss at once, StopGame clears
+    /// Players), or one already counted and so appended.
     /// </summary>
     GameStatistics EndingMatchStatistics()
     {
-        GameController gc = FindObjectOfType<GameController>();
-        if (gc == null || gc.RealPlayer == null || gc.Players == null || !gc.Players.Contains(gc.RealPlayer)
-            || gc.RealPlayer.PlayerGameStats == GlobalController.Instance.LastGameStatistics)
+        GameController gc = Singleton<GameController>.Instance;
+        if (gc.RealPlayer == null || !gc.Players.Contains(gc.RealPlayer) || gc.GameState != GameState.Idle
+            || !gc.RealPlayer.IsAlive || gc.RealPlayer.PlayerGameStats == countedMatch)
         {
             return null;
         }
-        return gc.RealPlayer.PlayerGameStats;
+        countedMatch = gc.RealPlayer.PlayerGameStats;
+        return countedMatch;
     }
 
     /// <summary>
@@ -266,24 +274,11 @@ public class SocialController : Singleton<SocialController>
     }
 
     /// <summary>
-    /// Shares the game's link on Facebook, logging in first when needed.
+    /// Shares the game's link on Facebook; a shared link counts for the share missions.
     /// </summary>
     public void ShareFbLink()
     {
-        if (NQFacebook.Instance.IsLoggedIn)
-        {
-            Singleton<FacebookGame>.Instance.ShareLink();
-        }
-        else
-        {
-            NQFacebook.Instance.Login((res) =>
-            {
-                if (NQFacebook.Instance.IsLoggedIn)
-                {
-                    Singleton<FacebookGame>.Instance.ShareLink();
-                }
-            });
-        }
+        Singleton<FacebookGame>.Instance.ShareLink();
     }
 
     /// <summary>
@@ -328,7 +323,7 @@ public class SocialController : Singleton<SocialController>
 
     void OnFbShareLink(FBShareLinkResult res)
     {
-        if (string.IsNullOrEmpty(res.Error) && res.IsSucceeded)
+        if (res.IsSucceeded)
         {
             GlobalController.Instance.PlayerConf.GamePlayStatistics.FbShare = (int)GlobalController.Instance.PlayerConf.GamePlayStatistics.FbShare + 1;
             CountedSocialAction();
@@ -341,7 +336,7 @@ public class SocialController : Singleton<SocialController>
     /// </summary>
     void OnFbSendInvite(FBAppRequestResult res)
     {
-        if (!string.IsNullOrEmpty(res.Error) || res.To == null)
+        if (!string.IsNullOrEmpty(res.Error))
         {
             return;
         }

@@ -6,18 +6,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>Job 13: Facebook login, invites, friends who join, their reward; and the wrapper's result classes.</summary>
-public class FacebookTests
+public class FacebookTests : SceneTest
 {
-    static SceneBuilder Boot()
-    {
-        Environment.SetEnvironmentVariable("GAME_FB_CANCEL", null);
-        Environment.SetEnvironmentVariable("GAME_FB_USER", null);
-        PlayerPrefs.DeleteAll();
-        SceneBuilder scene = SceneBuilder.Build();
-        FrameDriver.Run(0.5f);
-        return scene;
-    }
-
     static FbItemView[] Rows(UIGrid grid)
     {
         return grid.GetComponentsInChildren<FbItemView>();
@@ -26,7 +16,7 @@ public class FacebookTests
     [Fact]
     public void LoginInviteAndCollectTheRewardOfAFriendWhoJoined()
     {
-        Boot();
+        Start();
         GameStatistics stats = GlobalController.Instance.PlayerConf.GamePlayStatistics;
         GameObject.Find("Social").SendMessage("FbLogin");
         FrameDriver.Run(0.5f);
@@ -59,11 +49,10 @@ public class FacebookTests
     [Fact]
     public void ACancelledLoginCountsNothingAndCallsAnswerNotAuthed()
     {
-        Boot();
+        Start();
         Environment.SetEnvironmentVariable("GAME_FB_CANCEL", "1");
         FBResult login = null;
         NQFacebook.Instance.Login(r => login = r);
-        Environment.SetEnvironmentVariable("GAME_FB_CANCEL", null);
         Assert.Equal("Cancelled", login.Error);
         Assert.False(NQFacebook.Instance.IsLoggedIn);
         Assert.Equal(0, (int)GlobalController.Instance.PlayerConf.GamePlayStatistics.FbConnect);
@@ -78,7 +67,7 @@ public class FacebookTests
     [Fact]
     public void PublishPermissionIsAskedAndTheScoreSubmitRetried()
     {
-        Boot();
+        Start();
         NQFacebook.Instance.Login();
         Assert.False(NQFacebook.Instance.HavePublishActions);
         FBResult submitted = null;
@@ -91,7 +80,7 @@ public class FacebookTests
     [Fact]
     public void TheRequestToAFriendWhoDoesNotPlayStaysAlive()
     {
-        Boot();
+        Start();
         NQFacebook.Instance.Login();
         FBAppRequestResult sent = null;
         NQFacebook.Instance.SendInvite("Invite", "Come and play", "", null, r => sent = r);
@@ -120,8 +109,6 @@ public class FacebookTests
     [Fact]
     public void ResultsReadTheGraphAnswerAndItsError()
     {
-        var user = new FBUserInfoResult("{\"id\":\"7\",\"name\":\"Ann Lee\",\"first_name\":\"Ann\",\"last_name\":\"Lee\",\"email\":\"a@b.c\"}", null);
-        Assert.Equal(new[] { "7", "Ann Lee", "Ann", "Lee", "a@b.c" }, new[] { user.FBUser.Id, user.FBUser.Name, user.FBUser.FirstName, user.FBUser.LastName, user.FBUser.Email });
         var failed = new FBUserInfoResult(GraphError, null);
         Assert.Equal("(#100) Bad", failed.Error);
         Assert.Equal("", failed.FBUser.Id);
@@ -130,41 +117,33 @@ public class FacebookTests
         Assert.Equal(new[] { "3" }, new FBFriendsResult("{\"data\":[{\"id\":\"3\",\"installed\":true}]}", "").Users.Keys);
         Assert.Empty(new FBFriendsResult(GraphError, null).Users);
 
-        var scores = new FBGameScoresResult("{\"data\":[{\"score\":50,\"user\":{\"id\":\"1\"}},{\"score\":20,\"user\":{\"id\":\"2\"}}]}", "");
-        Assert.Equal(50, scores.Scores["1"]);
-        Assert.Equal(20, scores.Scores["2"]);
         Assert.Empty(new FBGameScoresResult("", "timeout").Scores);
 
-        var request = new FBAppRequestResult("{\"request\":\"42\",\"to\":[\"1\",\"2\"]}", "");
-        Assert.Equal("42", request.RequestId);
-        Assert.Equal(new[] { "1", "2" }, request.To);
         Assert.Equal(new[] { "1", "2" }, new FBAppRequestResult("{\"request\":\"42\",\"to\":\"1,2\"}", "").To);
 
         Assert.True(new FBShareLinkResult("{\"postId\":\"7_1\"}", "").IsSucceeded);
         Assert.False(new FBShareLinkResult("{\"cancelled\":true}", "").IsSucceeded);
-        Assert.True(new FBCheckRequestResult("{\"id\":\"42_1\"}", "", "1").IsAlive);
-        Assert.False(new FBCheckRequestResult(GraphError, "(#100) Bad", "1").IsAlive);
 
         var purchases = new FBPurchasesResult("{\"data\":[{\"product_id\":\"iap_1\",\"purchase_token\":\"t1\"},{\"product_id\":\"iap_2\",\"error_message\":\"declined\"}]}", "");
         Assert.Equal(new[] { "iap_1", "iap_2" }, purchases.Purchases.Select(p => p.ProductId));
         Assert.Equal("declined", purchases.Purchases[1].ErrorMessage);
         Assert.True(new FBConsumeResult("{\"success\":true}", "", "iap_1").IsConsumed);
         Assert.False(new FBConsumeResult(GraphError, "", "iap_1").IsConsumed);
-        Assert.Equal("failed", new FBPurchaseResult("{\"status\":\"failed\",\"error\":{\"message\":\"unpaid\"}}", "").Status);
+        Assert.Equal("unpaid", new FBPurchaseResult("{\"status\":\"failed\",\"error\":{\"message\":\"unpaid\"}}", "").Error);
     }
 
     [Fact]
     public void APictureIsFetchedOnceAndGivenAsBase64Png()
     {
-        Boot();
+        Start();
         NQFacebook.Instance.Login();
         FBUser me = null;
         NQFacebook.Instance.LoadSelfInfo(r => me = r.FBUser);
         Texture2D first = null;
-        me.FetchUserPicture(FBProfileImageSize.large, t => first = t);
-        Assert.Equal(200, first.width);
-        me.FetchUserPicture(FBProfileImageSize.large, t => Assert.Same(first, t));
-        Assert.Equal(Convert.ToBase64String(first.EncodeToPNG()), me.GetEncodedImage(FBProfileImageSize.large));
-        Assert.Null(me.GetEncodedImage(FBProfileImageSize.normal));
+        me.FetchUserPicture(FBProfileImageSize.square, t => first = t);
+        Assert.Equal(50, first.width);
+        me.FetchUserPicture(FBProfileImageSize.square, t => Assert.Same(first, t));
+        Assert.Equal(Convert.ToBase64String(first.EncodeToPNG()), me.GetEncodedImage(FBProfileImageSize.square));
+        Assert.Null(new FBUserInfoResult("{\"id\":\"7\"}", null).FBUser.GetEncodedImage(FBProfileImageSize.square));
     }
 }

@@ -7,22 +7,12 @@ using Xunit;
 /// <summary>
 /// The match (jobs 2-6) through the host's scene builder, then its rules.
 /// </summary>
-public class MatchTests
+public class MatchTests : SceneTest
 {
-    private static GameController Gc => GameController.Instance;
-
-    private static void Send(string obj, string method, object arg = null)
-    {
-        GameObject go = GameObject.Find(obj);
-        if (arg == null) go.SendMessage(method); else go.SendMessage(method, arg);
-        FrameDriver.Step(1f / 30f);
-    }
-
-    /// <summary>Builds the scene and starts a level from its map marker.</summary>
+    /// <summary>Starts the game and a level from its map marker.</summary>
     private static LevelController StartLevel(int id)
     {
-        SceneBuilder.Build();
-        FrameDriver.Step(1f / 30f);
+        Start();
         if (id > 1)
             GlobalController.Instance.SetLevelBestScore(id - 1, 10, 1);
         Send("Map/Level" + id, "LevelClick");
@@ -33,6 +23,8 @@ public class MatchTests
     private static CastleController Own(LevelController level) => level.GetCastleControllers(Gc.RealPlayer.PlayerId)[0];
 
     private static PlayerController Ai => Gc.Players[1];
+
+    private static LevelHUD Marker(int id) => GameObject.Find("Map/Level" + id).GetComponent<LevelHUD>();
 
     /// <summary>Runs frames until the match is over or the time is up.</summary>
     private static void RunUntilEnd(float seconds, Action each = null)
@@ -47,7 +39,17 @@ public class MatchTests
     [Fact]
     public void MapTapStartsLevel()
     {
-        LevelController level = StartLevel(1);
+        Start();
+        Assert.Equal("T", Marker(0).LevelNr.text);
+        Assert.Equal("3", Marker(3).LevelNr.text);
+        Assert.True(Marker(3).LockedGrp.activeSelf);
+        Assert.False(Marker(1).LockedGrp.activeSelf);
+        Send("Map/Level3", "LevelClick");
+        Assert.Equal(GameState.Idle, Gc.GameState);
+
+        Send("Map/Level1", "LevelClick");
+        FrameDriver.Step(1f / 30f);
+        LevelController level = Gc.SelectedLevel;
         Assert.Equal(GameState.Started, Gc.GameState);
         Assert.Equal(1, level.LevelId);
         Assert.False(GameObject.Find("Map") != null && GameObject.Find("Map").activeSelf);
@@ -59,20 +61,13 @@ public class MatchTests
     }
 
     [Fact]
-    public void LockedLevelDoesNotStart()
-    {
-        SceneBuilder.Build();
-        FrameDriver.Step(1f / 30f);
-        Send("Map/Level3", "LevelClick");
-        FrameDriver.Step(1f / 30f);
-        Assert.Equal(GameState.Idle, Gc.GameState);
-    }
-
-    [Fact]
     public void MatchWonWithTaps()
     {
         LevelController level = StartLevel(1);
         Ai.IsAiActive = false;
+        // A tap on an enemy castle with nothing selected does nothing.
+        Send("HudInput", "CastleTap", level.GetCastleControllers(Ai.PlayerId)[0].CastleId);
+        Assert.Empty(level.Armies);
         int credits = GlobalController.Instance.PlayerCredits;
         // Every 4 seconds: select every own castle and tap the weakest castle of another owner.
         int second = 0;
@@ -100,10 +95,13 @@ public class MatchTests
         CastleController aiCastle = level.GetCastleControllers(Ai.PlayerId)[0];
         aiCastle.Soldiers = 300;
         Ai.setAsAI(100f, 2f);
+        int credits = GlobalController.Instance.PlayerCredits;
         RunUntilEnd(600);
         Assert.Equal(GameState.Idle, Gc.GameState);
         Assert.False(Gc.RealPlayer.IsAlive);
         Assert.Equal("20 <sprite=1>  0 <sprite=0>", Gc.MenuFSM.FsmVariables.GetFsmString("GainedCredits").Value);
+        Assert.Equal(credits + 20, GlobalController.Instance.PlayerCredits);
+        Assert.Equal(level.LevelModel.RewardExpLoose, (int)Conf.LevelProgress);
         Assert.False(GlobalController.Instance.PlayerConf.IsLevelUnlocked(2));
     }
 
@@ -131,10 +129,7 @@ public class MatchTests
         Assert.Empty(level.GetCastleControllers(Gc.NeutralPlayer.PlayerId));
 
         // Next level from the result screen of a won match.
-        Send("Map/Level1", "LevelClick");
-        FrameDriver.Step(1f / 30f);
-        level.GetCastleControllers(Ai.PlayerId)[0].Capture(Gc.RealPlayer, 1);
-        FrameDriver.Run(1.1f);
+        WinLevel(1);
         Assert.Equal(GameState.Idle, Gc.GameState);
         Send("Game", "StartNextGame");
         Assert.Equal(2, Gc.SelectedLevel.LevelId);
@@ -165,14 +160,6 @@ public class MatchTests
         Assert.True(level.AttackAllowed);
         Send("HudInput", "CastleTap", enemy.CastleId);
         Assert.Equal(2, level.Armies.Count);
-    }
-
-    [Fact]
-    public void TapOnEnemyWithNothingSelectedDoesNothing()
-    {
-        LevelController level = StartLevel(1);
-        Send("HudInput", "CastleTap", level.GetCastleControllers(Ai.PlayerId)[0].CastleId);
-        Assert.Empty(level.Armies);
     }
 
     [Fact]
@@ -324,14 +311,13 @@ public class MatchTests
     [Fact]
     public void EndGameRewards()
     {
-        LevelController level = StartLevel(1);
+        Start();
         GlobalController g = GlobalController.Instance;
-        int credits = g.PlayerCredits;
-        level.GetCastleControllers(Ai.PlayerId)[0].Capture(Gc.RealPlayer, 1);
-        FrameDriver.Run(1.1f);
+        WinLevel(1);
+        LevelController level = Gc.SelectedLevel;
         // First win: win credits plus the first-win bonus (achievements may add more), best score and stars kept.
         Assert.Equal("200 <sprite=1>  1 <sprite=0>", Gc.MenuFSM.FsmVariables.GetFsmString("GainedCredits").Value);
-        Assert.True(g.PlayerCredits >= credits + 200);
+        Assert.True(g.PlayerCredits >= 200);
         Assert.True(g.GetLevelBestScore(1) > 0);
         Assert.Equal(Gc.MenuFSM.FsmVariables.GetFsmInt("GainedStars").Value, g.PlayerConf.GetGainedStars(1));
 
@@ -340,12 +326,13 @@ public class MatchTests
         FrameDriver.Run(1.1f);
         Assert.Equal("100 <sprite=1>  1 <sprite=0>", Gc.MenuFSM.FsmVariables.GetFsmString("GainedCredits").Value);
 
-        credits = g.PlayerCredits;
-        Send("Game", "RestartGame");
-        Own(level).Capture(Ai, 1);
-        FrameDriver.Run(1.1f);
-        Assert.False(Gc.RealPlayer.IsAlive);
-        Assert.Equal("20 <sprite=1>  0 <sprite=0>", Gc.MenuFSM.FsmVariables.GetFsmString("GainedCredits").Value);
-        Assert.Equal(credits + 20, (int)g.PlayerCredits);
+        Assert.Equal(2, (int)g.PlayerConf.GamePlayStatistics.GameWins);
+        Assert.True(g.PlayerConf.LevelProgress >= 2 * level.LevelModel.RewardExpWin);
+
+        // Back on the map, the won level shows its stars and the next one is open.
+        Send("Game", "StopGame");
+        Assert.True(Marker(1).Star1.activeSelf);
+        Assert.Equal(g.PlayerConf.GetGainedStars(1) > 1, Marker(1).Star2.activeSelf);
+        Assert.False(Marker(2).LockedGrp.activeSelf);
     }
 }

@@ -3,51 +3,29 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 11, 12 and 14 on the platforms: Google Play, Game Center and Twitter.</summary>
-public class PlatformTests : IDisposable
+/// <summary>Job 14 and the platform rules of jobs 11 and 12: Twitter, Game Center and Google Play.</summary>
+public class PlatformTests : SceneTest
 {
     static void Boot(string platform = null, string googleFail = null, string twitterRefuse = null)
     {
         Environment.SetEnvironmentVariable("GAME_PLATFORM", platform);
         Environment.SetEnvironmentVariable("GAME_GOOGLE_FAIL", googleFail);
         Environment.SetEnvironmentVariable("GAME_TWITTER_REFUSE", twitterRefuse);
-        PlayerPrefs.DeleteAll();
-        SceneBuilder.Build();
-        FrameDriver.Run(1f);
-    }
-
-    public void Dispose()
-    {
-        Environment.SetEnvironmentVariable("GAME_PLATFORM", null);
-        Environment.SetEnvironmentVariable("GAME_GOOGLE_FAIL", null);
-        Environment.SetEnvironmentVariable("GAME_TWITTER_REFUSE", null);
-    }
-
-    [Fact]
-    public void AGoogleLoginRegistersOnTheScoreServerAndAScoreReachesTheAndroidGrid()
-    {
-        Boot();
-        Assert.Equal(GPConnectionState.STATE_CONNECTED, GooglePlayConnection.State);
-        Assert.True(NQGame.Instance.IsAuthed);
-
-        SocialController.Instance.SubmitScore(4321);
-        FrameDriver.Run(1f);
-        LBData row = Assert.Single(GoogleGame.Instance.GameScores);
-        Assert.Equal("4321", row.UserScore);
-        Assert.Equal("ANDROID", row.UserPlatform);
-        Assert.Equal(GooglePlayManager.Instance.player.name, row.UserName);
+        Start(1f);
     }
 
     [Fact]
     public void ATweetIsCountedForTheMissions()
     {
         Boot();
-        GameStatistics stats = GlobalController.Instance.PlayerConf.GamePlayStatistics;
-        int before = (int)stats.TwitterShare;
-        SocialController.Instance.ShareTwitter();
+        Conf.PlayerMissions[14] = new MissionTrack(Global.GameMissionsContainer.GetMission(14));
+        UIWindow.GetWindow(DialogController.BONUSES_DLG).Show();
+        MissionView row = UnityEngine.Object.FindObjectsOfType<MissionView>().Single(r => r.MissionModel.MissionId == 14);
+        row.ActionButton.SendMessage("OnClick");
         FrameDriver.Run(1f);
         Assert.True(TwitterGame.Instance.IsAuthenticated);
-        Assert.Equal(before + 1, (int)stats.TwitterShare);
+        Assert.Equal(1, (int)Conf.GamePlayStatistics.TwitterShare);
+        Assert.True((bool)Conf.PlayerMissions[14].IsCompleted);
     }
 
     [Fact]

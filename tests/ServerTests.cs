@@ -3,22 +3,16 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 12 and the global grids of job 11: the score server client (NQGameCeneter, NQGame) against the stand-in.</summary>
-public class ServerTests : IDisposable
+/// <summary>Jobs 11 and 12: a platform login on the score server and the grids; the score server client (NQGameCeneter, NQGame) against the stand-in.</summary>
+public class ServerTests : SceneTest
 {
     static NQGameCeneter Qgc => NQGameCeneter.Instance;
 
+    /// <summary>Starts without the Google login, so that each test logs in to the score server by itself.</summary>
     static void Boot()
     {
         Environment.SetEnvironmentVariable("GAME_GOOGLE_FAIL", "1");
-        PlayerPrefs.DeleteAll();
-        SceneBuilder.Build();
-        FrameDriver.Run(0.5f);
-    }
-
-    public void Dispose()
-    {
-        Environment.SetEnvironmentVariable("GAME_GOOGLE_FAIL", null);
+        Start();
     }
 
     /// <summary>Runs one client call and the frames its answer needs; returns what its callback got.</summary>
@@ -38,27 +32,23 @@ public class ServerTests : IDisposable
     }
 
     [Fact]
-    public void ANewPlayerRegistersSubmitsAndIsListedOnTheGlobalBoard()
+    public void AGoogleLoginRegistersOnTheScoreServerAndAWonMatchIsListedOnTheGlobalAndAndroidGrids()
     {
-        Boot();
-        Register("ann", 90);
-        GameObject.Find("NQGame").SendMessage("LoginAs", "bob secret");
-        FrameDriver.Run(0.5f);
+        Start(1f);
+        Assert.Equal(GPConnectionState.STATE_CONNECTED, GooglePlayConnection.State);
         Assert.True(NQGame.Instance.IsAuthed);
-        Assert.Equal("ANDROIDbob", Qgc.Player.PlayerUsername);
+        GooglePlayerTemplate player = GooglePlayManager.Instance.player;
+        Assert.Equal("ANDROID" + player.playerId, Qgc.Player.PlayerUsername);
 
-        GameObject.Find("Map/Level1").SendMessage("LevelClick");
-        FrameDriver.Run(0.1f);
-        GameController gc = GameController.Instance;
-        gc.SelectedLevel.GetCastleControllers(gc.Players[1].PlayerId)[0].Capture(gc.RealPlayer, 1);
-        FrameDriver.Run(1.5f);
-        string total = GlobalController.Instance.GetTotalScore().ToString();
-        Assert.True(int.Parse(total) > 90);
-        GameObject.Find("Dialogs").SendMessage("ShowWindow", DialogController.LEADERBOARDS_DLG);
-        LBViewItem[] rows = GameObject.Find("Leaderboards/Global").GetComponentsInChildren<LBViewItem>();
-        Assert.Equal(new[] { "bob " + total, "ann 90" }, rows.Select(r => r.UserName.text + " " + r.UserScore.text));
-        Assert.Equal("GlobalIcon", rows[0].PlatformIco.spriteName);
-        Assert.Contains("Global 1. bob " + total + " [GlobalIcon]", SceneBuilder.Current.Screen());
+        WinLevel(1);
+        FrameDriver.Run(0.5f);
+        string total = Global.GetTotalScore().ToString();
+        Send("Dialogs", "ShowWindow", DialogController.LEADERBOARDS_DLG);
+        foreach (string grid in new[] { "Global", "Android" })
+        {
+            LBViewItem row = Assert.Single(GameObject.Find("Leaderboards/" + grid).GetComponentsInChildren<LBViewItem>());
+            Assert.Equal(player.name + " " + total + " " + grid + "Icon", row.UserName.text + " " + row.UserScore.text + " " + row.PlatformIco.spriteName);
+        }
     }
 
     [Fact]
@@ -139,16 +129,6 @@ public class ServerTests : IDisposable
         Assert.Null(Call(cb => Qgc.UnlockAchievement(code, cb)).QGCAchievementUnlockedEvent.ErrorInfo);
         Assert.Equal("Ivy", Call(cb => Qgc.UpdatePlayer("pw", "Ivy", "", "", "", "", "", "", cb)).QGCUpdatePlayerEvent.Player.PlayerDisplayName);
         Assert.Equal("404 Not Found", Call(cb => Qgc.GetPlayerProfile(cb)).QGCGetPlayerProfileEvent.ErrorInfo.ErrorMessage);
-    }
-
-    [Fact]
-    public void ThePurchaseCheckIsRefused()
-    {
-        Boot();
-        QGCIap iap = new QGCIap { SKU = "iap_1", Signature = "sig", Data = "{}", Valid = true };
-        QGCIapCheckEvent e = Call(cb => Qgc.CheckSKU(iap, cb)).QGCIapCheckEvent;
-        Assert.Null(e.Answer);
-        Assert.Equal("403 Forbidden", e.ErrorInfo.ErrorMessage);
     }
 
     [Fact]

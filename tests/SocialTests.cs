@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
@@ -8,47 +7,14 @@ using Xunit;
 
 /// <summary>Jobs 9, 10, 18 and 19: daily missions, achievements, notification marks, the rate popup; and the rules of
 /// MissionViewController and SocialController they rest on.</summary>
-public class SocialTests : IDisposable
+public class SocialTests : SceneTest
 {
-    readonly string prefs = Path.Combine(Path.GetTempPath(), "social-tests-" + Guid.NewGuid().ToString("N") + ".txt");
-
-    public SocialTests()
-    {
-        Environment.SetEnvironmentVariable("GAME_PREFS", prefs);
-        Environment.SetEnvironmentVariable("GAME_RATE_ANSWER", null);
-    }
-
-    public void Dispose()
-    {
-        Environment.SetEnvironmentVariable("GAME_PREFS", null);
-        Environment.SetEnvironmentVariable("GAME_RATE_ANSWER", null);
-        File.Delete(prefs);
-    }
-
-    static PlayerConf Conf => GlobalController.Instance.PlayerConf;
     static GameStatistics Stats => Conf.GamePlayStatistics;
     static MissionViewController Missions => UnityEngine.Object.FindObjectOfType<MissionViewController>();
-
-    static SceneBuilder Start()
-    {
-        SceneBuilder scene = SceneBuilder.Build();
-        FrameDriver.Run(0.5f);
-        return scene;
-    }
 
     static MissionView Row(int missionId)
     {
         return Missions.MissionsGrid.GetComponentsInChildren<MissionView>().FirstOrDefault(r => r.MissionModel.MissionId == missionId);
-    }
-
-    /// <summary>Ends a match of level 1 won by taking the AI's castle.</summary>
-    static void WinLevel(int id)
-    {
-        GameObject.Find("Map/Level" + id).SendMessage("LevelClick");
-        FrameDriver.Run(0.1f);
-        GameController gc = GameController.Instance;
-        gc.SelectedLevel.GetCastleControllers(gc.Players[1].PlayerId)[0].Capture(gc.RealPlayer, 1);
-        FrameDriver.Run(1.1f);
     }
 
     [Fact]
@@ -105,10 +71,12 @@ public class SocialTests : IDisposable
     [Fact]
     public void ARaisedMarkPulsesUntilItsButtonIsTapped()
     {
-        SceneBuilder scene = Start();
-        UISprite mark = GameObject.Find("Notifications/CollectFbGold/Mark").GetComponent<UISprite>();
+        Start();
+        UISprite mark = GameObject.Find("Notifications/MissionsDone/Mark").GetComponent<UISprite>();
         Assert.Equal(0f, mark.alpha);
-        SocialController.Instance.RaiseNotification(NQIconNotificationType.CollectFbGold);
+        // Finishing the tutorial completes its mission, which raises the mark.
+        Stats.Tutorial = 1;
+        SocialController.Instance.TriggerCalculateMissions();
         float max = 0;
         for (int i = 0; i < 60; i++)
         {
@@ -116,13 +84,11 @@ public class SocialTests : IDisposable
             max = Math.Max(max, mark.alpha);
         }
         Assert.True(max > 0.5f);
-        Assert.Contains("CollectFbGold", scene.Screen().Split('\n').First(l => l.StartsWith("-- notifications lit")));
-        Assert.Equal(0f, GameObject.Find("Notifications/MissionsDone/Mark").GetComponent<UISprite>().alpha);
+        Assert.Equal(0f, GameObject.Find("Notifications/CollectFbGold/Mark").GetComponent<UISprite>().alpha);
 
-        GameObject.Find("Notifications/CollectFbGold/Button").SendMessage("OnClick");
+        GameObject.Find("Notifications/MissionsDone/Button").SendMessage("OnClick");
         FrameDriver.Run(1f);
         Assert.Equal(0f, mark.alpha);
-        Assert.DoesNotContain("CollectFbGold", scene.Screen().Split('\n').First(l => l.StartsWith("-- notifications lit")));
     }
 
     [Fact]

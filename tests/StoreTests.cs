@@ -5,22 +5,14 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>Jobs 15 and 16: the store behind its purchase check, rewarded ads and the fortune wheel.</summary>
-public class StoreTests : IDisposable
+public class StoreTests : SceneTest
 {
     static readonly int[] WheelPrizes = { 100, 500, 3000, 15000, 75000 };
 
     static PlayerConf Boot()
     {
-        PlayerPrefs.DeleteAll();
-        SceneBuilder.Build();
-        FrameDriver.Run(1f);
-        return GlobalController.Instance.PlayerConf;
-    }
-
-    public void Dispose()
-    {
-        AndroidInAppPurchaseManager.PaidForTests = false;
-        Environment.SetEnvironmentVariable("GAME_AD_RESULT", null);
+        Start(1f);
+        return Conf;
     }
 
     static void Buy(int pack)
@@ -101,16 +93,6 @@ public class StoreTests : IDisposable
     }
 
     [Fact]
-    public void AdsAreNeverReadyInTheMainZoneWithDisableAds()
-    {
-        PlayerConf conf = Boot();
-        Assert.True(UnityAdsManager.Instance.IsAdReady(UnityAdsManager.MAIN_ZONE));
-        conf.DisableAd = true;
-        Assert.False(UnityAdsManager.Instance.IsAdReady(UnityAdsManager.MAIN_ZONE));
-        Assert.True(UnityAdsManager.Instance.IsAdReady(UnityAdsManager.FORTUNE_ZONE));
-    }
-
-    [Fact]
     public void TheSixthSpinAndASkippedAdPayNothing()
     {
         PlayerConf conf = Boot();
@@ -149,7 +131,9 @@ public class StoreTests : IDisposable
         Assert.Equal(0, ObscuredPrefs.GetInt("AdsSkipped"));
         Assert.NotEqual(GameState.Idle, GameController.Instance.GameState);
 
+        // With DisableAd no ad in the main zone, while the wheel's ads stay ready.
         conf.DisableAd = true;
+        Assert.True(UnityAdsManager.Instance.IsAdReady(UnityAdsManager.FORTUNE_ZONE));
         for (int i = 1; i <= GlobalController.skipAd + 1; i++)
         {
             GameObject.Find("Game").SendMessage("RestartGame");

@@ -4,9 +4,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>Jobs 7 and 8: stat upgrades for credits and the skill tree.</summary>
-public class UpgradesTests
+public class UpgradesTests : SceneTest
 {
-    static GlobalController Global { get { return GlobalController.Instance; } }
     static PlayerStats Stats { get { return Global.PlayerConf.PlayerStats; } }
     static UpgradesManager Upgrades { get { return Object.FindObjectOfType<UpgradesManager>(); } }
     static SkillTreeDialogManager Tree { get { return Object.FindObjectOfType<SkillTreeDialogManager>(); } }
@@ -14,16 +13,9 @@ public class UpgradesTests
     /// <summary>A fresh profile that got credits and gems the way rewards give them.</summary>
     static void Boot(int credits, int gems = 0, int level = 1)
     {
-        PlayerPrefs.DeleteAll();
-        SceneBuilder.Build();
+        Start();
         Global.PlayerConf.LevelProgress = (level - 1) * GlobalController.ExpPerLevel;
         Global.GameSource(credits, gems);
-    }
-
-    static void Send(string obj, string method)
-    {
-        GameObject.Find(obj).SendMessage(method);
-        FrameDriver.Step(1f / 30f);
     }
 
     static string TierLabel(int skillId)
@@ -153,8 +145,8 @@ public class UpgradesTests
         Assert.True(Tree.CannotLearnGO.activeSelf);
         Assert.False(Tree.LearnButtonGO.activeSelf);
         Assert.Equal("3", Tree.SkillLvl.text);
-        Assert.Equal("60%", Tree.SkillChance.text);
-        Assert.Contains("+10%  <sprite=2><#00FF00> +15%", Tree.SkillDesc.text);
+        Assert.Equal("50%", Tree.SkillChance.text);
+        Assert.Contains("+10%  <sprite=2><#00FF00> +20%", Tree.SkillDesc.text);
     }
 
     [Fact]

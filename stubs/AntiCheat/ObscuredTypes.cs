@@ -6,7 +6,7 @@ using System.Globalization;
 namespace CodeStage.AntiCheat.ObscuredTypes
 {
     [Serializable]
-    public struct ObscuredInt : IEquatable<ObscuredInt>, IComparable<ObscuredInt>
+    public struct ObscuredInt
     {
         private int value;
 
@@ -16,22 +16,12 @@ namespace CodeStage.AntiCheat.ObscuredTypes
         public static implicit operator int(ObscuredInt value) { return value.value; }
 
         public static ObscuredInt operator ++(ObscuredInt input) { return new ObscuredInt(input.value + 1); }
-        public static ObscuredInt operator --(ObscuredInt input) { return new ObscuredInt(input.value - 1); }
 
-        public bool Equals(ObscuredInt other) { return value == other.value; }
-        public override bool Equals(object obj)
-        {
-            if (obj is ObscuredInt o) return Equals(o);
-            if (obj is int i) return value == i;
-            return false;
-        }
-        public int CompareTo(ObscuredInt other) { return value.CompareTo(other.value); }
-        public override int GetHashCode() { return value.GetHashCode(); }
         public override string ToString() { return value.ToString(CultureInfo.InvariantCulture); }
     }
 
     [Serializable]
-    public struct ObscuredFloat : IEquatable<ObscuredFloat>, IComparable<ObscuredFloat>
+    public struct ObscuredFloat
     {
         private float value;
 
@@ -40,21 +30,11 @@ namespace CodeStage.AntiCheat.ObscuredTypes
         public static implicit operator ObscuredFloat(float value) { return new ObscuredFloat(value); }
         public static implicit operator float(ObscuredFloat value) { return value.value; }
 
-        public bool Equals(ObscuredFloat other) { return value.Equals(other.value); }
-        public override bool Equals(object obj)
-        {
-            if (obj is ObscuredFloat o) return Equals(o);
-            if (obj is float f) return value.Equals(f);
-            return false;
-        }
-        public int CompareTo(ObscuredFloat other) { return value.CompareTo(other.value); }
-        public override int GetHashCode() { return value.GetHashCode(); }
-        public override string ToString() { return value.ToString(CultureInfo.InvariantCulture); }
         public string ToString(string format) { return value.ToString(format, CultureInfo.InvariantCulture); }
     }
 
     [Serializable]
-    public struct ObscuredBool : IEquatable<ObscuredBool>
+    public struct ObscuredBool
     {
         private bool value;
 
@@ -62,15 +42,5 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 
         public static implicit operator ObscuredBool(bool value) { return new ObscuredBool(value); }
         public static implicit operator bool(ObscuredBool value) { return value.value; }
-
-        public bool Equals(ObscuredBool other) { return value == other.value; }
-        public override bool Equals(object obj)
-        {
-            if (obj is ObscuredBool o) return Equals(o);
-            if (obj is bool b) return value == b;
-            return false;
-        }
-        public override int GetHashCode() { return value.GetHashCode(); }
-        public override string ToString() { return value.ToString(); }
     }
 }

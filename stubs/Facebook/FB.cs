@@ -156,12 +156,12 @@ namespace Facebook.Unity
 
         public static void FeedShare(string toId, Uri link, string linkName, string linkCaption, string linkDescription, Uri picture, string mediaSource, FacebookDelegate<IShareResult> callback)
         {
-            callback?.Invoke(new Result(Service.Post(AccessToken.CurrentAccessToken, string.IsNullOrEmpty(toId) ? null : toId, link, linkName, linkDescription)));
+            callback?.Invoke(new Result(Service.Post(AccessToken.CurrentAccessToken, string.IsNullOrEmpty(toId) ? null : toId, link, linkName)));
         }
 
         public static void ShareLink(Uri contentURL, string contentTitle, string contentDescription, Uri photoURL, FacebookDelegate<IShareResult> callback)
         {
-            callback?.Invoke(new Result(Service.Post(AccessToken.CurrentAccessToken, null, contentURL, contentTitle, contentDescription)));
+            callback?.Invoke(new Result(Service.Post(AccessToken.CurrentAccessToken, null, contentURL, contentTitle)));
         }
 
         public static void AppRequest(string message, IEnumerable<string> to, IEnumerable<object> filters, IEnumerable<string> excludeIds, int? maxRecipients, string data, string title, FacebookDelegate<IAppRequestResult> callback)

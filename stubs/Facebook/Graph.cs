@@ -259,7 +259,7 @@ namespace Facebook.Unity
         }
 
         /// <summary>A post on the user's wall (or a friend's), printed: its id, as the share dialogs answer.</summary>
-        public JsonNode Post(AccessToken token, string toId, Uri link, string title, string description)
+        public JsonNode Post(AccessToken token, string toId, Uri link, string title)
         {
             if (token == null) return NoToken();
             if (toId != null && !users.ContainsKey(toId)) return Fail("(#100) Invalid id " + toId, "OAuthException", 100);

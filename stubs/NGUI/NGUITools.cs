@@ -34,12 +34,11 @@ public static class NGUITools
         if (go != null) go.SetActive(state);
     }
 
-    /// <summary>The first active camera that draws the layer, else the main camera.</summary>
+    /// <summary>The first active camera that draws the layer, or null.</summary>
     public static Camera FindCameraForLayer(int layer)
     {
-        int mask = 1 << layer;
         foreach (Camera cam in Object.FindObjectsOfType<Camera>())
-            if ((cam.cullingMask & mask) != 0) return cam;
-        return Camera.main;
+            if ((cam.cullingMask & 1 << layer) != 0) return cam;
+        return null;
     }
 }

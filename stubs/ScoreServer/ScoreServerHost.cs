@@ -42,12 +42,6 @@ namespace ScoreServer
         HttpListener listener;
         long seq;
 
-        /// <summary>Base URL of the running server (no trailing slash).</summary>
-        public string BaseUrl { get; private set; }
-
-        /// <summary>Print one line per request to standard output.</summary>
-        public bool LogRequests = true;
-
         /// <summary>Starts listening on a free 127.0.0.1 port and returns the base URL.</summary>
         public string Start()
         {
@@ -57,14 +51,14 @@ namespace ScoreServer
                 probe.Start();
                 int port = ((IPEndPoint)probe.LocalEndpoint).Port;
                 probe.Stop();
+                string url = "http://" + IPAddress.Loopback + ":" + port;
                 var l = new HttpListener();
-                l.Prefixes.Add("http://127.0.0.1:" + port + "/");
+                l.Prefixes.Add(url + "/");
                 try { l.Start(); }
                 catch (HttpListenerException) when (attempt < 5) { continue; }
                 listener = l;
-                BaseUrl = "http://127.0.0.1:" + port;
                 new Thread(Serve) { IsBackground = true, Name = "ScoreServer" }.Start();
-                return BaseUrl;
+                return url;
             }
         }
 
@@ -102,7 +96,7 @@ namespace ScoreServer
                     status = e is Fail f ? f.Status : 400;
                     answer = Reply(new { objectContainer = (object)null, ErrorInfo = new { ErrorMessage = e.Message } });
                 }
-                if (LogRequests) Console.WriteLine("[score server] " + ctx.Request.HttpMethod + " " + ctx.Request.Url.PathAndQuery + " -> " + status);
+                Console.WriteLine("[score server] " + ctx.Request.HttpMethod + " " + ctx.Request.Url.PathAndQuery + " -> " + status);
                 try
                 {
                     byte[] bytes = Encoding.UTF8.GetBytes(answer);

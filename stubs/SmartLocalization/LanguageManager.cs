@@ -14,8 +14,6 @@ namespace SmartLocalization
     /// </summary>
     public class LanguageManager
     {
-        public const string FilePath = "Resources/Language/en.txt";
-
         static LanguageManager instance;
 
         readonly Dictionary<string, string> texts = new Dictionary<string, string>();
@@ -31,7 +29,7 @@ namespace SmartLocalization
 
         LanguageManager()
         {
-            string path = Path.Combine(AppContext.BaseDirectory, FilePath);
+            string path = Path.Combine(AppContext.BaseDirectory, "Resources/Language/en.txt");
             if (!File.Exists(path))
             {
                 Debug.LogError("[lang] language file not found: " + path);

@@ -3,8 +3,8 @@ using System;
 
 namespace UnityEngine
 {
-    public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, WindowsEditor, IPhonePlayer, Android, LinuxPlayer, LinuxEditor, WebGLPlayer, WSAPlayerX86 }
-    public enum ThreadPriority { Low = 0, BelowNormal = 1, Normal = 2, High = 4 }
+    public enum RuntimePlatform { OSXEditor, WindowsPlayer, IPhonePlayer, Android, WebGLPlayer }
+    public enum ThreadPriority { Low, Normal }
 
     public static class Application
     {
@@ -14,9 +14,8 @@ namespace UnityEngine
         {
             get { return Enum.TryParse(Environment.GetEnvironmentVariable("GAME_PLATFORM"), true, out RuntimePlatform p) ? p : RuntimePlatform.Android; }
         }
-        public static string identifier { get; set; } = "com.game.castles";
+        public static string identifier { get; } = "com.game.castles";
 
-        public static void OpenURL(string url) { Console.WriteLine("[url] " + url); }
         /// <summary>Prints, sends OnApplicationQuit to the scripts and sets FrameDriver.QuitRequested.</summary>
         public static void Quit()
         {
@@ -29,8 +28,7 @@ namespace UnityEngine
 
     public static class Screen
     {
-        public static int width { get; set; } = 1920;
-        public static int height { get; set; } = 1080;
-        public static float dpi { get; set; } = 400f;
+        public static int width { get; } = 1920;
+        public static int height { get; } = 1080;
     }
 }

@@ -13,27 +13,19 @@ namespace UnityEngine
         public static Shader Find(string name) { return new Shader { name = name }; }
     }
 
-    /// <summary>Keeps its named colours, textures and floats.</summary>
+    /// <summary>Keeps its named colours.</summary>
     public class Material : Object
     {
-        Dictionary<string, object> props = new Dictionary<string, object>();
-        public Shader shader;
-        public Material(Shader shader) { this.shader = shader; }
-        public Material(Material source) { shader = source.shader; props = new Dictionary<string, object>(source.props); name = source.name; }
-        internal override Object CloneAsset() { return new Material(this); }
-
-        public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
-        public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
+        readonly Dictionary<string, Color> props = new Dictionary<string, Color>();
+        public Material(Shader shader) { }
         public void SetColor(string n, Color c) { props[n] = c; }
-        public Color GetColor(string n) { return props.TryGetValue(n, out var v) && v is Color c ? c : Color.white; }
-        void SetTexture(string n, Texture t) { props[n] = t; }
-        Texture GetTexture(string n) { return props.TryGetValue(n, out var v) ? v as Texture : null; }
+        public Color GetColor(string n) { return props.TryGetValue(n, out var c) ? c : Color.white; }
     }
 
     public class Texture : Object
     {
-        public virtual int width { get; set; }
-        public virtual int height { get; set; }
+        public int width { get; set; }
+        public int height { get; set; }
     }
 
 
@@ -81,11 +73,8 @@ namespace UnityEngine
     public class TextAsset : Object
     {
         readonly byte[] data;
-        public TextAsset(string text) { data = Encoding.UTF8.GetBytes(text ?? ""); }
         internal TextAsset(byte[] bytes) { data = bytes; }
-        public byte[] bytes { get { return data; } }
         public string text { get { var s = Encoding.UTF8.GetString(data); return s.Length > 0 && s[0] == '\uFEFF' ? s.Substring(1) : s; } }
-        public override string ToString() { return text; }
     }
 
     /// <summary>Loads text assets from Resources/&lt;path&gt;.* beside the running assembly.</summary>
@@ -99,18 +88,10 @@ namespace UnityEngine
             var name = Path.GetFileName(full);
             return Directory.GetFiles(dir).OrderBy(f => f).FirstOrDefault(f => Path.GetFileNameWithoutExtension(f) == name || Path.GetFileName(f) == name);
         }
-        public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
-        static Object Load(string path, Type type)
+        public static T Load<T>(string path) where T : Object
         {
             var file = Locate(path);
-            if (file == null) return null;
-            if (type.IsAssignableFrom(typeof(TextAsset))) return new TextAsset(File.ReadAllBytes(file)) { name = Path.GetFileNameWithoutExtension(file) };
-            if (type.IsAssignableFrom(typeof(Texture2D)))
-            {
-                var t = new Texture2D(2, 2) { name = Path.GetFileNameWithoutExtension(file) };
-                t.LoadImage(File.ReadAllBytes(file)); return t;
-            }
-            return null;
+            return file == null ? null : new TextAsset(File.ReadAllBytes(file)) { name = Path.GetFileNameWithoutExtension(file) } as T;
         }
         public static void UnloadUnusedAssets() { }
     }

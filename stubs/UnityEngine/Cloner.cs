@@ -16,34 +16,23 @@ namespace UnityEngine
     {
         static readonly object Keep = new object();
 
-        internal static Object Instantiate(Object original, Transform parent, bool worldStays, Vector3? pos, Quaternion? rot)
+        internal static Object Instantiate(Object original)
         {
-            if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
             var srcGo = original as GameObject ?? (original as Component)?.gameObject;
-            if (srcGo == null) { var a = original.CloneAsset(); a.name = original.name + "(Clone)"; return a; }
+            if (srcGo == null) throw new ArgumentException("The Object you want to instantiate is null.");
             var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
             var pairs = new List<(Component src, Component dst)>();
             var root = CloneTree(srcGo, map, pairs);
             foreach (var (src, dst) in pairs) CopyFields(src, dst, src.GetType(), map, 0);
             root.name = srcGo.name + "(Clone)";
-            bool scene = parent == null || parent.gameObject.inScene;
-            foreach (var g in root.Descendants(true)) g.inScene = scene;
             FrameDriver.ComponentsChanged();
-            var t = root.transform;
-            if (parent != null)
-            {
-                Vector3 lp = t.localPosition; Quaternion lr = t.localRotation;
-                t.parentT = parent; parent.children.Add(t);
-                if (worldStays) { t.position = lp; t.rotation = lr; }
-            }
-            if (pos.HasValue) { t.position = pos.Value; t.rotation = rot ?? Quaternion.identity; }
             FrameDriver.Sync(root);
             return original is Component c ? (Object)map[c] : root;
         }
 
         static GameObject CloneTree(GameObject src, Dictionary<object, object> map, List<(Component, Component)> pairs)
         {
-            var go = new GameObject(src.name, false) { layer = src.layer, tag = src.tag };
+            var go = new GameObject(src.name) { layer = src.layer };
             go.SetActiveQuiet(src.activeSelf);
             map[src] = go;
             var st = src.transform; var dt = go.transform;

@@ -13,8 +13,7 @@ namespace UnityEngine
     /// </summary>
     public static class FrameDriver
     {
-        public const float FrameTime = 1f / 30f;
-        static long orderCounter;
+        const float FrameTime = 1f / 30f;
         static readonly List<GameObject> all = new List<GameObject>();
         static List<MonoBehaviour> ordered = new List<MonoBehaviour>();
         static bool dirty;
@@ -31,11 +30,11 @@ namespace UnityEngine
         public static event Action OnReset;
         static bool InFrame;
 
-        /// <summary>Runs one frame of dt seconds (scaled by Time.timeScale for Time.deltaTime).</summary>
-        public static void Step(float dt = FrameTime)
+        /// <summary>Runs one frame of dt seconds.</summary>
+        public static void Step(float dt)
         {
             Time.frameCount++;
-            Time.dt = dt * Time.timeScale; Time.now += Time.dt;
+            Time.dt = dt; Time.now += dt;
             InFrame = true;
             try
             {
@@ -70,7 +69,7 @@ namespace UnityEngine
                 if (!go.destroyed && go.transform.parent == null) { try { DestroyNow(go); } catch (Exception e) { Report(e); } }
             all.Clear(); ordered = new List<MonoBehaviour>(); dirty = false;
             coroutines.Clear(); invokes.Clear(); toDestroy.Clear(); Errors.Clear();
-            Time.now = 0; Time.dt = 0; Time.frameCount = 0; Time.timeScale = 1;
+            Time.now = 0; Time.dt = 0; Time.frameCount = 0;
             QuitRequested = false;
             Random.Forget(); PlayerPrefs.Forget(); Advertisements.Advertisement.Forget();
             OnReset?.Invoke();
@@ -78,19 +77,17 @@ namespace UnityEngine
 
         /// <summary>Takes an object (and its children) out of the scene as a prefab asset: no lifecycle, not found by
         /// Find/FindObjectOfType. Components added to it later get no lifecycle either. Instantiate copies it into the
-        /// scene. The prefab is left active (activeSelf = active) without calling anything.</summary>
-        public static GameObject MakePrefab(GameObject go, bool active = true)
+        /// scene. The prefab is left active without calling anything.</summary>
+        public static void MakePrefab(GameObject go)
         {
             if (go.transform.parent != null) go.transform.SetParent(null, false);
             foreach (var g in go.Descendants(true).ToArray()) g.inScene = false;
             Sync(go);
-            go.SetActiveQuiet(active);
+            go.SetActiveQuiet(true);
             dirty = true;
-            return go;
         }
 
         // ---- registry ----
-        internal static long NextOrder() { return ++orderCounter; }
         internal static void Register(GameObject go) { all.Add(go); dirty = true; }
         internal static void ComponentsChanged() { dirty = true; }
         internal static IEnumerable<GameObject> SceneObjects() { return all.Where(g => g.inScene && !g.destroyed).ToArray(); }
@@ -195,7 +192,7 @@ namespace UnityEngine
             return zero;
         }
 
-        internal static object ConvertArg(object value, Type type) { ConvertArg(value, type, out var r); return r; }
+        static object ConvertArg(object value, Type type) { ConvertArg(value, type, out var r); return r; }
         static bool ConvertArg(object value, Type type, out object result)
         {
             result = value;
@@ -290,7 +287,7 @@ namespace UnityEngine
 
         // ---- Invoke ----
         internal static void AddInvoke(MonoBehaviour owner, string method, float time) { invokes.Add((owner, method, Time.now + time)); }
-        internal static void CancelInvokes(MonoBehaviour owner, string method) { invokes.RemoveAll(i => i.owner == (object)owner && (method == null || i.method == method)); }
+        static void CancelInvokes(MonoBehaviour owner) { invokes.RemoveAll(i => i.owner == (object)owner); }
 
         static void RunInvokes()
         {
@@ -346,7 +343,7 @@ namespace UnityEngine
             {
                 if (mb.awoken) Call(mb, "OnDestroy");
                 StopCoroutines(mb, co => true);
-                CancelInvokes(mb, null);
+                CancelInvokes(mb);
             }
             c.destroyed = true;
         }

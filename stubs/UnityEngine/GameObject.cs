@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -11,16 +10,12 @@ namespace UnityEngine
     public sealed class GameObject : Object
     {
         internal readonly List<Component> components = new List<Component>();
-        internal readonly long order = FrameDriver.NextOrder();
-        internal bool inScene;        // false for prefab assets (no lifecycle, not found)
+        internal bool inScene = true; // false for prefab assets (no lifecycle, not found)
         bool activeSelfFlag = true;
 
-        public GameObject() : this("New Game Object") { }
-        public GameObject(string name) : this(name, true) { }
-        internal GameObject(string name, bool scene)
+        public GameObject(string name)
         {
             this.name = name;
-            inScene = scene;
             var t = new Transform();
             t.Attach(this);
             components.Add(t);
@@ -30,8 +25,6 @@ namespace UnityEngine
         public Transform transform { get { return (Transform)components[0]; } }
         public GameObject gameObject { get { return this; } }
         public int layer { get; set; }
-        public string tag { get; set; } = "Untagged";
-        public bool CompareTag(string t) { return tag == t; }
         public bool activeSelf { get { return activeSelfFlag; } }
         public bool activeInHierarchy
         {
@@ -46,42 +39,25 @@ namespace UnityEngine
         }
         internal void SetActiveQuiet(bool value) { activeSelfFlag = value; }
 
-        public Component AddComponent(Type type)
+        public T AddComponent<T>() where T : Component
         {
-            if (type == typeof(Transform)) return transform;
-            var c = (Component)Activator.CreateInstance(type, true);
+            var c = (T)Activator.CreateInstance(typeof(T), true);
             c.Attach(this);
             components.Add(c);
             FrameDriver.ComponentsChanged();
             FrameDriver.SyncComponent(c);
             return c;
         }
-        public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 
-        public Component GetComponent(Type type) { foreach (var c in components) if (type.IsInstanceOfType(c) && !c.destroyed) return c; return null; }
-        public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
-        public Component[] GetComponents(Type type) { return components.Where(c => type.IsInstanceOfType(c) && !c.destroyed).ToArray(); }
-        public T[] GetComponents<T>() { return GetComponents(typeof(T)).Cast<T>().ToArray(); }
-
-        public Component GetComponentInChildren(Type type, bool includeInactive = false) { return Descendants(includeInactive).Select(g => g.GetComponent(type)).FirstOrDefault(c => c != null); }
-        public T GetComponentInChildren<T>(bool includeInactive = false) { return (T)(object)GetComponentInChildren(typeof(T), includeInactive); }
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) { return Descendants(includeInactive).SelectMany(g => g.GetComponents(type)).ToArray(); }
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return GetComponentsInChildren(typeof(T), includeInactive).Cast<T>().ToArray(); }
-        public Component GetComponentInParent(Type type, bool includeInactive = false)
+        public T GetComponent<T>() { foreach (var c in components) if (c is T t && !c.destroyed) return t; return default; }
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return Descendants(includeInactive).SelectMany(g => g.components.Where(c => !c.destroyed)).OfType<T>().ToArray(); }
+        /// <summary>The first T on this object or an active parent.</summary>
+        public T GetComponentInParent<T>()
         {
             for (var t = transform; t != null; t = t.parent)
-                if (includeInactive || t.gameObject.activeInHierarchy) { var c = t.gameObject.GetComponent(type); if (c != null) return c; }
-            return null;
+                if (t.gameObject.activeInHierarchy && t.gameObject.GetComponent<T>() is T c) return c;
+            return default;
         }
-        public T GetComponentInParent<T>(bool includeInactive = false) { return (T)(object)GetComponentInParent(typeof(T), includeInactive); }
-        public Component[] GetComponentsInParent(Type type, bool includeInactive = false)
-        {
-            var list = new List<Component>();
-            for (var t = transform; t != null; t = t.parent)
-                if (includeInactive || t.gameObject.activeInHierarchy) list.AddRange(t.gameObject.GetComponents(type));
-            return list.ToArray();
-        }
-        public T[] GetComponentsInParent<T>(bool includeInactive = false) { return GetComponentsInParent(typeof(T), includeInactive).Cast<T>().ToArray(); }
 
         // This object and its descendants, depth first (inactive branches skipped unless asked).
         internal IEnumerable<GameObject> Descendants(bool includeInactive)

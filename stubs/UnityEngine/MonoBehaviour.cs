@@ -1,8 +1,6 @@
 // Stand-in for the Unity engine's MonoBehaviour and coroutines (UnityEngine): scripts driven by FrameDriver.
-using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -10,21 +8,17 @@ namespace UnityEngine
     {
         internal bool awoken, isOn, started;
 
-
         public Coroutine StartCoroutine(IEnumerator routine) { return FrameDriver.StartCoroutine(this, routine, null); }
-        public Coroutine StartCoroutine(string methodName, object value = null)
+        public Coroutine StartCoroutine(string methodName)
         {
-            var m = FrameDriver.FindMethod(GetType(), methodName, value);
+            var m = FrameDriver.FindMethod(GetType(), methodName, null);
             if (m == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
-            var routine = m.Invoke(this, m.GetParameters().Length == 0 ? null : new[] { FrameDriver.ConvertArg(value, m.GetParameters()[0].ParameterType) }) as IEnumerator;
+            var routine = m.Invoke(this, new object[m.GetParameters().Length]) as IEnumerator;
             return routine == null ? null : FrameDriver.StartCoroutine(this, routine, methodName);
         }
         public void StopCoroutine(string methodName) { FrameDriver.StopCoroutines(this, c => c.methodName == methodName); }
-        public void StopAllCoroutines() { FrameDriver.StopCoroutines(this, c => true); }
 
         public void Invoke(string methodName, float time) { FrameDriver.AddInvoke(this, methodName, time); }
-        public void CancelInvoke() { FrameDriver.CancelInvokes(this, null); }
-        public void CancelInvoke(string methodName) { FrameDriver.CancelInvokes(this, methodName); }
     }
 
     public class YieldInstruction { }

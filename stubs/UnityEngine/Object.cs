@@ -13,7 +13,6 @@ namespace UnityEngine
         string objName = "";
         public virtual string name { get { return objName; } set { objName = value ?? ""; } }
 
-        public override string ToString() { return destroyed ? "null" : name + " (" + GetType().FullName + ")"; }
         public override bool Equals(object other) { return other == null ? destroyed : ReferenceEquals(this, other); }
         public override int GetHashCode() { return id; }
 
@@ -24,16 +23,8 @@ namespace UnityEngine
             return IsNull(a) && IsNull(b);
         }
         public static bool operator !=(Object a, Object b) { return !(a == b); }
-        public static implicit operator bool(Object o) { return !IsNull(o); }
 
-        // Copy of a non-scene asset (material, texture...); scene objects go through Cloner.
-        internal virtual Object CloneAsset() { var c = (Object)MemberwiseClone(); return c; }
-
-        public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Instantiate(original, null, false, null, null); }
-        public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Cloner.Instantiate(original, parent, false, null, null); }
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object { return (T)Cloner.Instantiate(original, parent, worldPositionStays, null, null); }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Cloner.Instantiate(original, null, true, position, rotation); }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object { return (T)Cloner.Instantiate(original, parent, true, position, rotation); }
+        public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Instantiate(original); }
 
         /// <summary>Destroyed at the end of the current frame (or after t seconds of game time).</summary>
         public static void Destroy(Object obj, float t = 0f) { if (!IsNull(obj)) FrameDriver.QueueDestroy(obj, t); }

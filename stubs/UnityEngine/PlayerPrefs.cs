@@ -33,7 +33,6 @@ namespace UnityEngine
                         if (p.Length != 3) continue;
                         var key = Uri.UnescapeDataString(p[1]); var v = Uri.UnescapeDataString(p[2]);
                         if (p[0] == "i" && int.TryParse(v, NumberStyles.Integer, CultureInfo.InvariantCulture, out var i)) values[key] = i;
-                        else if (p[0] == "f" && float.TryParse(v, NumberStyles.Float, CultureInfo.InvariantCulture, out var f)) values[key] = f;
                         else if (p[0] == "s") values[key] = v;
                     }
                 return values;
@@ -51,7 +50,7 @@ namespace UnityEngine
             var sb = new StringBuilder();
             foreach (var kv in values)
             {
-                string type = kv.Value is int ? "i" : kv.Value is float ? "f" : "s";
+                string type = kv.Value is int ? "i" : "s";
                 sb.Append(type).Append(' ').Append(Uri.EscapeDataString(kv.Key)).Append(' ')
                   .Append(Uri.EscapeDataString(Convert.ToString(kv.Value, CultureInfo.InvariantCulture))).Append('\n');
             }
@@ -63,14 +62,8 @@ namespace UnityEngine
         }
 
         public static void SetInt(string key, int value) { Set(key, value); }
-        public static void SetFloat(string key, float value) { Set(key, value); }
         public static void SetString(string key, string value) { Set(key, value ?? ""); }
         public static int GetInt(string key, int defaultValue = 0) { return Get(key, defaultValue); }
-        public static float GetFloat(string key, float defaultValue = 0f) { return Get(key, defaultValue); }
         public static string GetString(string key, string defaultValue = "") { return Get(key, defaultValue); }
-        public static bool HasKey(string key) { lock (gate) return Values.ContainsKey(key); }
-        public static void DeleteKey(string key) { lock (gate) { if (Values.Remove(key)) Write(); } }
-        public static void DeleteAll() { lock (gate) { Values.Clear(); Write(); } }
-        public static void Save() { lock (gate) { var v = Values; Write(); } }
     }
 }

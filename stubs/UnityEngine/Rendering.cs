@@ -1,32 +1,19 @@
 // Stand-in for the Unity engine's Camera, Renderer, SkinnedMeshRenderer, Collider, BoxCollider (UnityEngine): no drawing, plain maths.
 using System;
-using System.Linq;
 
 namespace UnityEngine
 {
-    /// <summary>A camera with plain viewport/world maths (perspective or orthographic) over Screen's size.</summary>
+    /// <summary>A perspective camera with plain viewport/world maths over Screen's size.</summary>
     public class Camera : Behaviour
     {
-        public float fieldOfView = 60f, orthographicSize = 5f;
-        public bool orthographic;
+        public float fieldOfView = 60f;
         public int cullingMask = -1;
         float aspect { get { return (float)Screen.width / Screen.height; } }
 
-        /// <summary>The first enabled camera tagged "MainCamera", else the first enabled camera.</summary>
-        public static Camera main
-        {
-            get
-            {
-                var cams = allCameras;
-                return cams.FirstOrDefault(c => c.CompareTag("MainCamera")) ?? cams.FirstOrDefault();
-            }
-        }
-        static Camera[] allCameras { get { return FindObjectsOfType<Camera>().Where(c => c.enabled).ToArray(); } }
-
-        // Half extents of the view at distance 1 (perspective) or absolute (orthographic).
+        // Half extents of the view at distance dist.
         void Extents(float dist, out float hx, out float hy)
         {
-            hy = orthographic ? orthographicSize : dist * (float)Math.Tan(fieldOfView * Math.PI / 360);
+            hy = dist * (float)Math.Tan(fieldOfView * Math.PI / 360);
             hx = hy * aspect;
         }
         public Vector3 WorldToViewportPoint(Vector3 p)

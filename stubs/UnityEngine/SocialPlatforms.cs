@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's social platform API namespace (UnityEngine.SocialPlatforms): our files import it and use nothing from it.
 namespace UnityEngine.SocialPlatforms
 {
-    public enum TimeScope { Today, Week, AllTime }
+    internal static class NamespaceMarker { }
 }

@@ -9,8 +9,7 @@ namespace UnityEngine
         internal static float dt;
         public static float time { get { return (float)now; } }
         public static float deltaTime { get { return dt; } }
-        public static float timeScale { get; set; } = 1f;
-        public static int frameCount { get; internal set; }
+        internal static int frameCount;
     }
 
     /// <summary>Seeded from env GAME_SEED on first use (random when unset); FrameDriver.Reset reseeds.</summary>

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's uGUI namespace (UnityEngine.UI): our files import it and use nothing from it.
 namespace UnityEngine.UI
 {
-    public enum CanvasUpdate { Prelayout, Layout, PostLayout, PreRender, LatePreRender }
+    internal static class NamespaceMarker { }
 }

@@ -11,14 +11,6 @@ namespace Vectrosity
 
     public class VectorLine
     {
-        static Camera camera3D;
-
-        readonly string name;
-        readonly Texture texture;
-        readonly float lineWidth;
-        readonly LineType lineType;
-        readonly Joins joins;
-
         public List<Vector3> points3;
         public Material material;
         public float textureScale;
@@ -29,18 +21,12 @@ namespace Vectrosity
 
         public VectorLine(string name, List<Vector3> points, Texture texture, float width, LineType lineType, Joins joins)
         {
-            this.name = name;
             points3 = points;
-            this.texture = texture;
-            lineWidth = width;
-            this.lineType = lineType;
-            this.joins = joins;
         }
 
-        /// <summary>The camera that 3D lines are drawn for.</summary>
+        /// <summary>The camera that 3D lines are drawn for (there is no renderer here).</summary>
         public static void SetCamera3D(Camera camera)
         {
-            camera3D = camera;
         }
 
         /// <summary>Draws the line in 3D for the 3D camera (there is no renderer here).</summary>

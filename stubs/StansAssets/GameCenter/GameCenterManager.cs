@@ -7,9 +7,9 @@ using System.Linq;
 using SA.Common.Models;
 using UnityEngine;
 
-public enum GK_TimeSpan { TODAY, WEEK, ALL_TIME }
+public enum GK_TimeSpan { ALL_TIME }
 
-public enum GK_CollectionType { GLOBAL, FRIENDS }
+public enum GK_CollectionType { FRIENDS }
 
 public enum GK_PhotoSize { GKPhotoSizeSmall, GKPhotoSizeNormal }
 
@@ -99,10 +99,12 @@ public class GK_Leaderboard
         return rank >= 1 && rank <= list.Count ? list[rank - 1] : null;
     }
 
-    /// <summary>The local player's score, or null while the player has reported none.</summary>
+    /// <summary>The local player's score; a player who has reported none stands at 0, after the others.</summary>
     public GK_Score GetCurrentPlayerScore(GK_TimeSpan timeSpan, GK_CollectionType collection)
     {
-        return Ranked().FirstOrDefault(s => s.Player == GameCenterManager.Player);
+        List<GK_Score> list = Ranked();
+        return list.FirstOrDefault(s => s.Player == GameCenterManager.Player)
+            ?? new GK_Score { Player = GameCenterManager.Player, LeaderboardId = id, Rank = list.Count + 1 };
     }
 }
 
@@ -172,7 +174,7 @@ public class GameCenterManager : SA.Common.Pattern.Singleton<GameCenterManager>
         });
     }
 
-    private static GK_Leaderboard GetOrMake(string leaderboardId)
+    public static GK_Leaderboard GetLeaderboard(string leaderboardId)
     {
         GK_Leaderboard board;
         if (!Instance.leaderboards.TryGetValue(leaderboardId, out board))
@@ -183,11 +185,6 @@ public class GameCenterManager : SA.Common.Pattern.Singleton<GameCenterManager>
         return board;
     }
 
-    public static GK_Leaderboard GetLeaderboard(string leaderboardId)
-    {
-        return GetOrMake(leaderboardId);
-    }
-
     private static Error NotAuthenticated()
     {
         return IsInitialized ? null : new Error(6, "The local player is not authenticated");
@@ -195,7 +192,7 @@ public class GameCenterManager : SA.Common.Pattern.Singleton<GameCenterManager>
 
     public static void ReportScore(long score, string leaderboardId)
     {
-        GK_Leaderboard board = GetOrMake(leaderboardId);
+        GK_Leaderboard board = GetLeaderboard(leaderboardId);
         Error error = NotAuthenticated();
         if (error == null)
         {
@@ -206,14 +203,14 @@ public class GameCenterManager : SA.Common.Pattern.Singleton<GameCenterManager>
 
     public static void LoadLeaderboardInfo(string leaderboardId)
     {
-        GK_Leaderboard board = GetOrMake(leaderboardId);
+        GK_Leaderboard board = GetLeaderboard(leaderboardId);
         Error error = NotAuthenticated();
         Instance.Later(() => OnLeadrboardInfoLoaded(new GK_LeaderboardResult(board, error)));
     }
 
     public static void LoadScore(string leaderboardId, int from, int to, GK_TimeSpan timeSpan, GK_CollectionType collection)
     {
-        GK_Leaderboard board = GetOrMake(leaderboardId);
+        GK_Leaderboard board = GetLeaderboard(leaderboardId);
         Error error = NotAuthenticated();
         Instance.Later(() => OnScoresListLoaded(new GK_LeaderboardResult(board, error)));
     }
@@ -241,7 +238,7 @@ public class GameCenterManager : SA.Common.Pattern.Singleton<GameCenterManager>
     public static void ShowLeaderboard(string leaderboardId)
     {
         string text = "[Game Center] leaderboard " + leaderboardId + ":";
-        foreach (GK_Score score in GetOrMake(leaderboardId).Ranked())
+        foreach (GK_Score score in GetLeaderboard(leaderboardId).Ranked())
         {
             text += "\n  " + score.Rank + ". " + score.Player.Alias + " " + score.LongScore;
         }

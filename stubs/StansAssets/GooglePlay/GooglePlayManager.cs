@@ -7,9 +7,9 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
-public enum GPBoardTimeSpan { TODAY, WEEK, ALL_TIME }
+public enum GPBoardTimeSpan { ALL_TIME }
 
-public enum GPCollectionType { GLOBAL, FRIENDS }
+public enum GPCollectionType { GLOBAL }
 
 public class GooglePlayResult
 {
@@ -62,16 +62,14 @@ public class GPLeaderBoard
 {
     private readonly Dictionary<string, long> best = new Dictionary<string, long>();
 
-    /// <summary>Keeps the best score of the player; true when it is a new best.</summary>
-    internal bool Submit(string playerId, long score)
+    /// <summary>Keeps the best score of the player.</summary>
+    internal void Submit(string playerId, long score)
     {
         long old;
-        if (best.TryGetValue(playerId, out old) && old >= score)
+        if (!best.TryGetValue(playerId, out old) || score > old)
         {
-            return false;
+            best[playerId] = score;
         }
-        best[playerId] = score;
-        return true;
     }
 
     internal List<GPScore> Ranked()
