@@ -62,41 +62,25 @@ public class GK_Score
     public int Rank { get; internal set; }
 }
 
-public class GK_Leaderboard
+public class GK_Leaderboard : SA.Common.Models.BestScoreBoard<GK_Player, GK_Score>
 {
     private readonly string id;
-    private readonly Dictionary<GK_Player, long> best = new Dictionary<GK_Player, long>();
 
     internal GK_Leaderboard(string id)
     {
         this.id = id;
     }
 
-    internal void Report(GK_Player player, long score)
+    protected override GK_Score MakeScore(GK_Player player, long score, int rank)
     {
-        long old;
-        if (!best.TryGetValue(player, out old) || score > old)
-        {
-            best[player] = score;
-        }
-    }
-
-    internal List<GK_Score> Ranked()
-    {
-        List<GK_Score> list = new List<GK_Score>();
-        foreach (KeyValuePair<GK_Player, long> pair in best.OrderByDescending(p => p.Value))
-        {
-            list.Add(new GK_Score { Player = pair.Key, LeaderboardId = id, LongScore = pair.Value, Rank = list.Count + 1 });
-        }
-        return list;
+        return new GK_Score { Player = player, LeaderboardId = id, LongScore = score, Rank = rank };
     }
 
     /// <summary>The score at a rank (1 is the best), or null. Only the local player plays here (no friends), so every
     /// time span and collection holds the same scores.</summary>
     public GK_Score GetScore(int rank, GK_TimeSpan timeSpan, GK_CollectionType collection)
     {
-        List<GK_Score> list = Ranked();
-        return rank >= 1 && rank <= list.Count ? list[rank - 1] : null;
+        return AtRank(rank);
     }
 
     /// <summary>The local player's score; a player who has reported none stands at 0, after the others.</summary>
@@ -196,7 +180,7 @@ public class GameCenterManager : SA.Common.Pattern.Singleton<GameCenterManager>
         Error error = NotAuthenticated();
         if (error == null)
         {
-            board.Report(Player, score);
+            board.Submit(Player, score);
         }
         Instance.Later(() => OnScoreSubmitted(new GK_LeaderboardResult(board, error)));
     }

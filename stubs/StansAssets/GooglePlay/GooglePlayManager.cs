@@ -58,36 +58,18 @@ public class GPScore
     internal int rank;
 }
 
-public class GPLeaderBoard
+public class GPLeaderBoard : SA.Common.Models.BestScoreBoard<string, GPScore>
 {
-    private readonly Dictionary<string, long> best = new Dictionary<string, long>();
-
-    /// <summary>Keeps the best score of the player.</summary>
-    internal void Submit(string playerId, long score)
+    protected override GPScore MakeScore(string playerId, long score, int rank)
     {
-        long old;
-        if (!best.TryGetValue(playerId, out old) || score > old)
-        {
-            best[playerId] = score;
-        }
-    }
-
-    internal List<GPScore> Ranked()
-    {
-        List<GPScore> list = new List<GPScore>();
-        foreach (KeyValuePair<string, long> pair in best.OrderByDescending(p => p.Value))
-        {
-            list.Add(new GPScore { playerId = pair.Key, rank = list.Count + 1, LongScore = pair.Value });
-        }
-        return list;
+        return new GPScore { playerId = playerId, rank = rank, LongScore = score };
     }
 
     /// <summary>The score at a rank (1 is the best), or null. Only the signed-in player plays here, so every time span
     /// and collection holds the same scores.</summary>
     public GPScore GetScore(int rank, GPBoardTimeSpan timeSpan, GPCollectionType collection)
     {
-        List<GPScore> list = Ranked();
-        return rank >= 1 && rank <= list.Count ? list[rank - 1] : null;
+        return AtRank(rank);
     }
 }
 
