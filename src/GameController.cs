@@ -151,6 +151,7 @@ public class GameController : Singleton<GameController>
                     SelectedLevelId++;
                 }
 
+                StopGame();
                 StartLocalGame();
             });
 
@@ -165,7 +166,7 @@ public class GameController : Singleton<GameController>
                 SelectedLevelId++;
             }
 
-
+            StopGame();
             StartLocalGame();
         }
     }

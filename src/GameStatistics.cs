@@ -175,12 +175,11 @@ public class GameStatistics : ISerializable
         get
         {
             int ret = 0;
-            // Example with 10 bases at start: thresholds are 8, 5 and 3, so losing 4 bases still
-            // yields 3 stars because the first test is BasesLost <= 8. Since 80% is the largest
-            // threshold, any count up to it gives 3 stars.
-            int _3stars = Mathf.CeilToInt((int)BasesAtGameStart / 100.0f * 80.0f);
+            // Example with 10 bases at start: thresholds are 3, 5 and 8, so losing up to 3 bases
+            // yields 3 stars, 4 or 5 yield 2 and 6 to 8 yield 1.
+            int _3stars = Mathf.CeilToInt((int)BasesAtGameStart / 100.0f * 30.0f);
             int _2stars = Mathf.CeilToInt((int)BasesAtGameStart / 100.0f * 50.0f);
-            int _1stars = Mathf.CeilToInt((int)BasesAtGameStart / 100.0f * 30.0f);
+            int _1stars = Mathf.CeilToInt((int)BasesAtGameStart / 100.0f * 80.0f);
             if ((int)BasesLost <= _3stars)
             {
                 ret = 3;
@@ -201,9 +200,9 @@ public class GameStatistics : ISerializable
 
     public override string ToString()
     {
-        // The "00" format rounds the remaining seconds, so 59.6 s prints as "60".
+        // Whole seconds only, so 59.6 s prints as "00:59".
         string minutes = Mathf.Floor((float)TimePlayed / 60).ToString("00");
-        string seconds = ((float)TimePlayed % 60).ToString("00");
+        string seconds = Mathf.Floor((float)TimePlayed % 60).ToString("00");
 
         return String.Format("Time played: {5}:{6} - SCORE:{0} - STARS:{7}, Soldiers spawned: {1}, Soldiers killed: {2}, Castles Captured: {3}, Castles Lost: {4}",
             Score, UnitsSpawned, UnitsKilled, BasesCaptured, BasesLost, minutes, seconds, Stars);

@@ -45,13 +45,6 @@ public class LevelController : MonoBehaviour
     /// </summary>
     public void Init()
     {
-        // StartNextGame starts the next level without stopping the finished one.
-        foreach (LevelController level in transform.parent.GetComponentsInChildren<LevelController>())
-        {
-            if (level.IsRunning)
-                level.StopGame();
-        }
-
         GameController gc = GameController.Instance;
         AttackAllowed = true;
         IsRunning = true;

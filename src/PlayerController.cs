@@ -157,6 +157,7 @@ public class PlayerController {
 						// The committed strength is subtracted so that later targets are compared
 						// only against what is left.
 						currentArmy -= castlesArmy;
+						attacking++;
 						break;
 					}
 

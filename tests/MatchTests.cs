@@ -135,6 +135,7 @@ public class MatchTests : SceneTest
         Assert.Equal(2, Gc.SelectedLevel.LevelId);
         Assert.Equal(GameState.Started, Gc.GameState);
         Assert.Equal(3, Gc.Players.Count);
+        Assert.Equal(Gc.Players.Count, Gc.PlayersBonus.Count);
         Assert.Equal(0, level.GetOwnedCastlesNr(Gc.NeutralPlayer.PlayerId));
     }
 
@@ -290,6 +291,30 @@ public class MatchTests : SceneTest
         FrameDriver.Run(0.6f);
         army = Assert.Single(level.Armies);
         Assert.Equal(15, army.GetSoldiersNum());
+
+        // Two weak targets in one attack: each is taken on by a castle of its own.
+        level.StopGame();
+        level = StartLevel(1);
+        level.GetCastle(5).Capture(Ai, 10);
+        level.GetCastleControllers(Ai.PlayerId)[0].Soldiers = 10;
+        foreach (CastleController c in level.GetNotOwnedCastleControllers(Ai.PlayerId)) c.Soldiers = 1;
+        Ai.setAsAI(1000f, 0.5f);
+        FrameDriver.Run(0.6f);
+        Assert.Equal(2, level.Armies.Count);
+        Assert.Equal(2, level.Armies.Select(a => a.Route.Route[0]).Distinct().Count());
+    }
+
+    [Fact]
+    public void StarsFallWithTheShareOfBasesLost()
+    {
+        GameStatistics gs = new GameStatistics { BasesAtGameStart = 10 };
+        string stars = "";
+        for (int lost = 0; lost <= 10; lost++)
+        {
+            gs.BasesLost = lost;
+            stars += (int)gs.Stars;
+        }
+        Assert.Equal("33332211100", stars);
     }
 
     [Fact]
