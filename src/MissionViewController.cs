@@ -57,6 +57,7 @@ public class MissionViewController : MonoBehaviour
                     pair.Value.IsCompleted = true;
                     pair.Value.RewardRecieved = true;
                     CalculateMissions();
+                    break;
                 }
             }
         };
@@ -119,9 +120,8 @@ public class MissionViewController : MonoBehaviour
     {
         int missionCount = 0;
         bool newDate = true;
-        // Only the day of the month is compared, so two dates exactly a month apart count as the
-        // same day.
-        int currDate = DateTime.Now.Day;
+        // The date as yyyyMMdd, so the same day of another month or year is a new day.
+        int currDate = DateTime.Now.Year * 10000 + DateTime.Now.Month * 100 + DateTime.Now.Day;
 
         if (GlobalController.Instance.PlayerConf.DateOfMissions == currDate)
         {
@@ -186,10 +186,9 @@ public class MissionViewController : MonoBehaviour
 
                 // Assignment resets that type's daily statistic so progress is counted from zero
                 // for the new day.
-                if (mis.Repeatable && IsUnlocked(mis.MissionId))
+                if (mis.Repeatable && !IsAssigned(mis.MissionId) && IsUnlocked(mis.MissionId))
                 {
-                    // Add throws on a duplicate key; the removals above are what free a repeatable
-                    // id to be added again.
+                    // A repeatable done but not collected stays assigned and is not added again.
                     GlobalController.Instance.PlayerConf.PlayerMissions.Add(mis.MissionId, new MissionTrack(mis));
                     ResetGsValueByType(mis.MissionType);
                     missionCount++;

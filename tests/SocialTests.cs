@@ -125,6 +125,9 @@ public class SocialTests : SceneTest
         collected.IsCompleted = true;
         collected.RewardRecieved = true;
         MissionTrack unfinished = Conf.PlayerMissions[repeatables[1]];
+        MissionTrack uncollected = Conf.PlayerMissions[repeatables[2]];
+        uncollected.IsCompleted = true;
+        Missions.MaxMissions = 100;
         Stats.Tutorial = 1;
         Missions.CalculateMissions();
         MissionTrack tutorial = Conf.PlayerMissions[10];
@@ -136,11 +139,19 @@ public class SocialTests : SceneTest
         Assert.NotSame(collected, Conf.PlayerMissions.GetValueOrDefault(repeatables[0]));
         Assert.NotSame(unfinished, Conf.PlayerMissions.GetValueOrDefault(repeatables[1]));
         Assert.Same(tutorial, Conf.PlayerMissions[10]);
+        Assert.Same(uncollected, Conf.PlayerMissions[repeatables[2]]);
         // Children of the done tutorial open; the children of Facebook Connect wait for it.
         Assert.True(Conf.PlayerMissions.ContainsKey(11));
         Assert.True(Conf.PlayerMissions.ContainsKey(15));
         Assert.False(Conf.PlayerMissions.ContainsKey(13));
-        Assert.Equal(DateTime.Now.Day, Conf.DateOfMissions);
+        int today = int.Parse(DateTime.Now.ToString("yyyyMMdd"));
+        Assert.Equal(today, Conf.DateOfMissions);
+
+        // A reward collected after the date changed refreshes the day inside the grant.
+        Conf.DateOfMissions = 1;
+        SocialController.Instance.AddMissionBonus(500, 5, "Tutorial", 10);
+        Assert.True((bool)tutorial.RewardRecieved);
+        Assert.Equal(today, Conf.DateOfMissions);
     }
 
     [Fact]
