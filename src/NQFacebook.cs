@@ -386,8 +386,8 @@ public class NQFacebook : Singleton<NQFacebook>
 	{
 		if(IsLoggedIn){
 			// The installed field is requested so the result can pick out friends who already
-			// play. The limit argument is not part of this path.
-			FB.API("/me/friends?fields=id, name, first_name, last_name, picture, installed", HttpMethod.GET, (IGraphResult result) => {
+			// play; at most limit friends are asked for.
+			FB.API("/me/friends?fields=id, name, first_name, last_name, picture, installed&limit=" + limit, HttpMethod.GET, (IGraphResult result) => {
 
 				FBFriendsResult fResult = new FBFriendsResult(result.RawResult, result.Error);
 
@@ -432,11 +432,11 @@ public class NQFacebook : Singleton<NQFacebook>
 			if(HavePublishActions){
 				FB.FeedShare(
 					toId,
-					new Uri(link),
+					String.IsNullOrEmpty(link) ? null : new Uri(link),
 					linkName,
 					linkCaption,
 					linkDescription,
-					new Uri(pictureUrl),
+					String.IsNullOrEmpty(pictureUrl) ? null : new Uri(pictureUrl),
 					mediaSource,
 					(IShareResult result) => {
 				
@@ -491,10 +491,10 @@ public class NQFacebook : Singleton<NQFacebook>
 		{
 			if(HavePublishActions){
 				FB.ShareLink (
-					new Uri(link),
+					String.IsNullOrEmpty(link) ? null : new Uri(link),
 					linkTitle,
 					linkDescription,
-					new Uri(pictureUrl),
+					String.IsNullOrEmpty(pictureUrl) ? null : new Uri(pictureUrl),
 					(IShareResult result) => {
 				
 						// A share can come back without an error and still not have succeeded.
@@ -552,11 +552,11 @@ public class NQFacebook : Singleton<NQFacebook>
 		Debug.Log("FB: PreSendInvite");
 
 		if(IsLoggedIn){
-			// No recipients, filters or max count are set, so the SDK's own friend picker chooses
-			// who receives the invite.
+			// Without target IDs (to is null) the SDK's own friend picker chooses who receives the
+			// invite; no filters or max count are set.
 			FB.AppRequest(
 				message,
-				null,
+				to,
 				null,
 				null,
 				null,

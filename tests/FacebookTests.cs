@@ -75,6 +75,14 @@ public class FacebookTests : SceneTest
         Assert.True(NQFacebook.Instance.HavePublishActions);
         Assert.True(string.IsNullOrEmpty(submitted.Error));
         Assert.Equal(9000, FacebookGame.Instance.GameScores.Select(s => int.Parse(s.UserScore)).First());
+
+        // A link shared without a picture, and a feed post without link or picture, still go out.
+        FBResult shared = null;
+        NQFacebook.Instance.ShareLink("https://example.com/", "Castles", callback: r => shared = r);
+        Assert.True(((FBShareLinkResult)shared).IsSucceeded);
+        FBResult fed = null;
+        NQFacebook.Instance.FeedShare(linkName: "Castles", callback: r => fed = r);
+        Assert.True(string.IsNullOrEmpty(fed.Error));
     }
 
     [Fact]

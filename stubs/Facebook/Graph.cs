@@ -206,7 +206,7 @@ namespace Facebook.Unity
                 if (path.Length == 1 && Find(path[0]) != null)
                     return RequestJson(Find(path[0]));
                 if (path.Length == 2 && user == Me && path[1] == "friends")
-                    return new JsonObject { ["data"] = Array(Friends.Select(f => (JsonNode)UserJson(f, fields))),
+                    return new JsonObject { ["data"] = Array(Friends.Take(args.ContainsKey("limit") ? int.Parse(args["limit"]) : Friends.Count).Select(f => (JsonNode)UserJson(f, fields))),
                         ["summary"] = new JsonObject { ["total_count"] = Friends.Count } };
                 if (path.Length == 2 && user == Me && path[1] == "apprequests")
                     return new JsonObject { ["data"] = Array(requests.Values.Where(r => r.To == Me.Id).Select(r => (JsonNode)RequestJson(r))) };
