@@ -29,7 +29,7 @@ public class SkillModifier {
 			ret += "% ";
 		} else {
 			ret += " -";
-			ret += (Value * 100.0f).ToString();
+			ret += System.Math.Abs(Value * 100.0f).ToString();
 			ret += "% ";
 		}
 
@@ -117,13 +117,13 @@ public class SkillModifier {
 					ret += "</color>";
 				} else {
 					ret += " -";
-					ret += (SkillModifiers[i].Value * 100.0f).ToString();
+					ret += System.Math.Abs(SkillModifiers[i].Value * 100.0f).ToString();
 					ret += "% ";
 
 					ret += " <sprite=2>";
 					ret += "<#00FF00>";
 					ret += " -";
-					ret += (Value * 100.0f).ToString();
+					ret += System.Math.Abs(Value * 100.0f).ToString();
 					ret += "%";
 					ret += "</color>";
 				}

@@ -100,8 +100,10 @@ public class SkillTreeDialogManager : MonoBehaviour {
 		} else if(skillTierNr > 0) {
 			newTitle += " <#00FF00>+" + (skillTierNr + 1);
 
-			for(int i = 0; i < SkillTierNode.SkillModifiers.Count; i++) {
-				newDesc += NextSkillTierNode.SkillModifiers[i].GetComparedDescription(SkillTierNode.SkillModifiers);
+			for(int i = 0; i < NextSkillTierNode.SkillModifiers.Count; i++) {
+				string compared = NextSkillTierNode.SkillModifiers[i].GetComparedDescription(SkillTierNode.SkillModifiers);
+				// A modifier new in the next tier has nothing to compare with and shows on its own.
+				newDesc += compared != string.Empty ? compared : NextSkillTierNode.SkillModifiers[i].GetDescription();
 				newDesc += "\n";
 			}
 

@@ -147,6 +147,12 @@ public class UpgradesTests : SceneTest
         Assert.Equal("3", Tree.SkillLvl.text);
         Assert.Equal("50%", Tree.SkillChance.text);
         Assert.Contains("+10%  <sprite=2><#00FF00> +20%", Tree.SkillDesc.text);
+
+        // Skill 6's second tier adds a Strength modifier, which shows beside the compared one.
+        Global.UnlockSkill(6, 1);
+        Send("SkillTree/Skill6", "ShowSkillInfo");
+        Assert.Contains("All stats +5%  <sprite=2><#00FF00> +10%", Tree.SkillDesc.text);
+        Assert.Contains(" +5% Strength", Tree.SkillDesc.text);
     }
 
     [Fact]
