@@ -104,9 +104,8 @@ public class GoogleGame : Singleton<GoogleGame> {
             GameScores.Clear();
 
             GPLeaderBoard temp_board = GooglePlayManager.Instance.GetLeaderBoard(LEADERBOARD_ID);
-            // The loop starts at rank 1 and stops before SCORES_TO_LOAD, so at most 29 entries are
-            // read out of the 30 requested.
-            for (int i = 1; i < SCORES_TO_LOAD; i++) {
+            // Ranks 1 to SCORES_TO_LOAD are read, all of the scores requested.
+            for (int i = 1; i <= SCORES_TO_LOAD; i++) {
 
                 GPScore curScore = temp_board.GetScore(i, GPBoardTimeSpan.ALL_TIME, GPCollectionType.GLOBAL);
                 if (curScore != null) {

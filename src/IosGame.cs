@@ -91,9 +91,8 @@ public class IosGame : Singleton<IosGame> {
 
             loadedLeaderboard = GameCenterManager.GetLeaderboard(LEADERBOARD_ID);
             GameScores.Clear();
-            // As on Google Play, indexing runs from 1 to one less than SCORES_TO_LOAD, so at most
-            // 29 scores are read.
-            for (int i = 1; i < SCORES_TO_LOAD; i++) {
+            // As on Google Play, ranks 1 to SCORES_TO_LOAD are read.
+            for (int i = 1; i <= SCORES_TO_LOAD; i++) {
                 GK_Score curScore = loadedLeaderboard.GetScore(i, GK_TimeSpan.ALL_TIME, GK_CollectionType.FRIENDS);
                 if (curScore != null) {
                     LBData data = new LBData();

@@ -49,7 +49,10 @@ public class TwitterGame : Singleton<TwitterGame> {
 				}
 			};
 		} else {
-			SA.Common.Pattern.Singleton<SPTwitter>.Instance.OnAuthCompleteAction += new System.Action<TWResult> ((TWResult obj) => {
+			System.Action<TWResult> onAuth = null;
+			SA.Common.Pattern.Singleton<SPTwitter>.Instance.OnAuthCompleteAction += onAuth = new System.Action<TWResult> ((TWResult obj) => {
+				// Answers this one sign-in only.
+				SA.Common.Pattern.Singleton<SPTwitter>.Instance.OnAuthCompleteAction -= onAuth;
 				if (obj.IsSucceeded)
 				{
 					PostFeed(feedTitle, callback);

@@ -26,6 +26,11 @@ public class PlatformTests : SceneTest
         Assert.True(TwitterGame.Instance.IsAuthenticated);
         Assert.Equal(1, (int)Conf.GamePlayStatistics.TwitterShare);
         Assert.True((bool)Conf.PlayerMissions[14].IsCompleted);
+
+        // A later sign-in posts nothing again.
+        TwitterGame.Instance.Login();
+        FrameDriver.Run(1f);
+        Assert.Equal(1, (int)Conf.GamePlayStatistics.TwitterShare);
     }
 
     [Fact]
@@ -38,6 +43,9 @@ public class PlatformTests : SceneTest
         SocialController.Instance.SubmitScore(77);
         FrameDriver.Run(1f);
         Assert.Equal("77", Assert.Single(IosGame.Instance.GameScores).UserScore);
+        IosGame.Instance.LoadLeaderboards();
+        FrameDriver.Run(1f);
+        Assert.Single(IosGame.Instance.GameScores);
 
         IosGame.Instance.gameObject.SetActive(false);
         GameCenterManager.ReportScore(99, IosGame.Instance.LEADERBOARD_ID);
