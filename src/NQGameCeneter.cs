@@ -193,6 +193,8 @@ public class NQGameCeneter : Singleton<NQGameCeneter>
             if (obj.QGCUpdatePlayerEvent.ErrorInfo == null)
             {
                 Player = obj.QGCUpdatePlayerEvent.Player;
+                if (!String.IsNullOrEmpty(pls.PlayerPassword))
+                    _authToken = encodeAuth(Player.PlayerUsername + ":" + pls.PlayerPassword);
             }
 
             if (callback != null)
@@ -870,6 +872,7 @@ public class NQGameCeneter : Singleton<NQGameCeneter>
             }
 
         }
+        www.Dispose();
     }
 
     /// <summary>
@@ -877,7 +880,7 @@ public class NQGameCeneter : Singleton<NQGameCeneter>
     /// </summary>
     /// <returns><c>true</c> if this instance is API ready; otherwise, <c>false</c>.</returns>
     bool ApiReady(){
-		if (LeaderboardKey.Equals (String.Empty)) {
+		if (String.IsNullOrEmpty (LeaderboardKey)) {
             LogError("Leaderboard Key not set.");
            	return	false;
 		}

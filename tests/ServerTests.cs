@@ -127,7 +127,7 @@ public class ServerTests : SceneTest
 
         Register("ivy");
         Assert.Null(Call(cb => Qgc.UnlockAchievement(code, cb)).QGCAchievementUnlockedEvent.ErrorInfo);
-        Assert.Equal("Ivy", Call(cb => Qgc.UpdatePlayer("pw", "Ivy", "", "", "", "", "", "", cb)).QGCUpdatePlayerEvent.Player.PlayerDisplayName);
+        Assert.Equal("Ivy", Call(cb => Qgc.UpdatePlayer("pw2", "Ivy", "", "", "", "", "", "", cb)).QGCUpdatePlayerEvent.Player.PlayerDisplayName);
         Assert.Equal("404 Not Found", Call(cb => Qgc.GetPlayerProfile(cb)).QGCGetPlayerProfileEvent.ErrorInfo.ErrorMessage);
     }
 

@@ -10,7 +10,7 @@ namespace UnityEngine
     /// GET without data, POST with data. The request runs (blocking) when first needed: a coroutine
     /// yielding it, or reading text/error. error is set on a failed connection or a non-success status.
     /// </summary>
-    public class WWW
+    public class WWW : IDisposable
     {
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
         readonly byte[] postData;
@@ -32,6 +32,9 @@ namespace UnityEngine
         {
             get { Complete(); var s = Encoding.UTF8.GetString(body); return s.Length > 0 && s[0] == '\uFEFF' ? s.Substring(1) : s; }
         }
+
+        /// <summary>Drops the answer; a request not yet run is not run.</summary>
+        public void Dispose() { done = true; body = new byte[0]; }
 
         internal void Complete()
         {
