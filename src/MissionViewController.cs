@@ -121,7 +121,8 @@ public class MissionViewController : MonoBehaviour
         int missionCount = 0;
         bool newDate = true;
         // The date as yyyyMMdd, so the same day of another month or year is a new day.
-        int currDate = DateTime.Now.Year * 10000 + DateTime.Now.Month * 100 + DateTime.Now.Day;
+        DateTime today = DateTime.Today;
+        int currDate = today.Year * 10000 + today.Month * 100 + today.Day;
 
         if (GlobalController.Instance.PlayerConf.DateOfMissions == currDate)
         {
