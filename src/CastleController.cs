@@ -16,7 +16,7 @@ public class CastleController : MonoBehaviour
     public Transform cTransform { get; set; }
 
     private int _Soldiers;
-    private float GrowTime;
+    private float GrowTimer;
 
     /// <summary>
     /// Soldiers in the castle; setting it refreshes the number on the castle's HUD.
@@ -51,7 +51,7 @@ public class CastleController : MonoBehaviour
     {
         CastleModel = Model;
         this.Owner = Owner;
-        GrowTime = 0;
+        GrowTimer = 0;
         CastleView.Init(GameController.Instance.GetRealColor(Owner), CastleBonuses, GameController.Instance.HudParent);
         Soldiers = Model.Soldiers;
     }
@@ -67,7 +67,7 @@ public class CastleController : MonoBehaviour
         CastleModel = null;
         Owner = null;
         _Soldiers = 0;
-        GrowTime = 0;
+        GrowTimer = 0;
     }
 
     /// <summary>
@@ -91,15 +91,15 @@ public class CastleController : MonoBehaviour
 
         if (Soldiers >= CastleModel.SoldiersCapacity)
         {
-            GrowTime = 0;
+            GrowTimer = 0;
             return;
         }
 
-        GrowTime += Time.deltaTime;
+        GrowTimer += Time.deltaTime;
         float growTime = GetGrowTime();
-        while (GrowTime >= growTime && Soldiers < CastleModel.SoldiersCapacity)
+        while (GrowTimer >= growTime && Soldiers < CastleModel.SoldiersCapacity)
         {
-            GrowTime -= growTime;
+            GrowTimer -= growTime;
             Soldiers++;
             Owner.PlayerGameStats.UnitsSpawned++;
         }
@@ -166,7 +166,7 @@ public class CastleController : MonoBehaviour
         gc.HudInputController._CastleSelectionController.Deselect(this);
 
         Owner = newOwner;
-        GrowTime = 0;
+        GrowTimer = 0;
         Soldiers = soldiers;
         oldOwner.OwnedCastles--;
         newOwner.OwnedCastles++;

@@ -66,14 +66,14 @@ public class CastleHUD : MonoBehaviour {
 	}
 
 	void LateUpdate() {
-		Vector3 enemyPos = gameCamera.WorldToViewportPoint(Target.position);
+		Vector3 targetPos = gameCamera.WorldToViewportPoint(Target.position);
 
 		// Follows only while the castle is in front of the camera and inside the viewport.
-		if((enemyPos.z > 0
-			&& enemyPos.x > 0
-			&& enemyPos.x < 1
-			&& enemyPos.y > 0
-			&& enemyPos.y < 1)
+		if((targetPos.z > 0
+			&& targetPos.x > 0
+			&& targetPos.x < 1
+			&& targetPos.y > 0
+			&& targetPos.y < 1)
 			&& imgContainer.activeSelf) {
 			pos = gameCamera.WorldToViewportPoint(Target.position + targetOffset);
 			pos.z = 0.0f;

@@ -186,8 +186,8 @@ public class GameController : Singleton<GameController>
             // the human player. Every other player then takes the first castle still left, in
             // Players order. This needs at least as many start castles as players.
             List<int> StartCastles = SelectedLevel.LevelModel.GetStartCastles();
-            int aiCastle = UnityEngine.Random.Range(0, StartCastles.Count);
-            int playerCastle = SelectedLevel.LevelModel.GetStartCastles()[aiCastle];
+            int playerCastleIndex = UnityEngine.Random.Range(0, StartCastles.Count);
+            int playerCastle = SelectedLevel.LevelModel.GetStartCastles()[playerCastleIndex];
 
             for (int i = 0; i < Players.Count; i++)
             {
@@ -229,9 +229,9 @@ public class GameController : Singleton<GameController>
             // the HUD update, and each AddPlayerBonus refreshes the HUD itself.
             if (SelectedLevelId == 0)
             {
-                float playerAtk = GetPlayerStat(RealPlayer.PlayerId, 0);
-                float playerRegen = GetPlayerStat(RealPlayer.PlayerId, 2);
-                float playerSpeed = GetPlayerStat(RealPlayer.PlayerId, 3);
+                float playerAtk = GetPlayerStat(RealPlayer.PlayerId, (int)PlayerStatsType.Str);
+                float playerRegen = GetPlayerStat(RealPlayer.PlayerId, (int)PlayerStatsType.Regen);
+                float playerSpeed = GetPlayerStat(RealPlayer.PlayerId, (int)PlayerStatsType.Speed);
 
                 if (playerAtk < PlayerStats.baseStrength * 1.5f)
                 {
@@ -299,7 +299,7 @@ public class GameController : Singleton<GameController>
         // The previous best score is read before SetLevelBestScore overwrites it, so the
         // high-score comparison below uses the old value. A previous score of 0 counts as a first
         // win.
-        int previousScore = (int)GlobalController.Instance.GetLevelBestScore(SelectedLevel.LevelId);
+        int previousScore = GlobalController.Instance.GetLevelBestScore(SelectedLevel.LevelId);
         // The old level is captured before experience is added, so a level-up can be detected
         // afterwards.
         int oldLevel = GlobalController.Instance.GetPlayerLevel();
@@ -439,7 +439,7 @@ public class GameController : Singleton<GameController>
             {
                 if (GlobalController.Instance.GetTotalScore() > 0)
                 {
-                    SocialController.Instance.SubmitScore((int)GlobalController.Instance.GetTotalScore());
+                    SocialController.Instance.SubmitScore(GlobalController.Instance.GetTotalScore());
                 }
             }
         }
@@ -511,7 +511,7 @@ public class GameController : Singleton<GameController>
                 PlayersBonus.Add(newPlayer.PlayerId, new PlayerBonus());
                 // An AI's colour is rerolled until it differs from every colour already taken. The
                 // human's colour is never changed.
-                while (PlayerColors.Contains((int)newPlayer.PlayerStats.Color))
+                while (PlayerColors.Contains(newPlayer.PlayerStats.Color))
                 {
                     newPlayer.PlayerStats.RandomColor();
                 }
@@ -813,8 +813,7 @@ public class GameController : Singleton<GameController>
     public void BattleSolver(ArmyController fromArmy, ArmyController toArmy)
     {
         var battleInfoTransform = PathologicalGames.PoolManager.Pools["HUD"].Spawn("BattleInfo", Vector3.zero, Quaternion.identity);
-        var BattleInfo = battleInfoTransform.GetComponent<BattleInfo>();
-        BattleInfo.Init(fromArmy.Leader.cTransform.position);
+        battleInfoTransform.GetComponent<BattleInfo>().Init(fromArmy.Leader.cTransform.position);
         PathologicalGames.PoolManager.Pools["HUD"].Despawn(battleInfoTransform, 2f);
 
         // Amount of Units x Attack Power
@@ -848,13 +847,13 @@ public class GameController : Singleton<GameController>
         {
             // The survivor keeps net / own Def soldiers, rounded. It is clamped to at least 1 so a
             // winner never vanishes when its net rounds to 0.
-            int difference = Mathf.RoundToInt(toArmyNet / GameController.Instance.GetPlayerStat(toArmy.Owner.PlayerId, (int)PlayerStatsType.Def));
-            difference = Mathf.Clamp(difference, 1, 999999);
+            int survivors = Mathf.RoundToInt(toArmyNet / GameController.Instance.GetPlayerStat(toArmy.Owner.PlayerId, (int)PlayerStatsType.Def));
+            survivors = Mathf.Clamp(survivors, 1, 999999);
 
-            fromArmy.Owner.PlayerGameStats.UnitsKilled += toArmy.GetSoldiersNum() - difference;
+            fromArmy.Owner.PlayerGameStats.UnitsKilled += toArmy.GetSoldiersNum() - survivors;
             toArmy.Owner.PlayerGameStats.UnitsKilled += fromArmy.GetSoldiersNum();
             fromArmy.ForceDespawn();
-            toArmy.DespawnSoldiers(toArmy.GetSoldiersNum() - difference);
+            toArmy.DespawnSoldiers(toArmy.GetSoldiersNum() - survivors);
             // Clearing the collision flag lets the surviving leader move on after the fight.
             toArmy.Leader.SoldierCollision = false;
         }
@@ -864,13 +863,13 @@ public class GameController : Singleton<GameController>
             // In the example A keeps round(5/1)=5 of its 10 soldiers, so 5 are despawned. The
             // winner's killed count goes up by the whole losing army, and the loser is credited
             // with the soldiers the winner lost.
-            int difference = Mathf.RoundToInt(fromArmyNet / GameController.Instance.GetPlayerStat(fromArmy.Owner.PlayerId, (int)PlayerStatsType.Def));
-            difference = Mathf.Clamp(difference, 1, 999999);
+            int survivors = Mathf.RoundToInt(fromArmyNet / GameController.Instance.GetPlayerStat(fromArmy.Owner.PlayerId, (int)PlayerStatsType.Def));
+            survivors = Mathf.Clamp(survivors, 1, 999999);
 
-            toArmy.Owner.PlayerGameStats.UnitsKilled += fromArmy.GetSoldiersNum() - difference;
+            toArmy.Owner.PlayerGameStats.UnitsKilled += fromArmy.GetSoldiersNum() - survivors;
             fromArmy.Owner.PlayerGameStats.UnitsKilled += toArmy.GetSoldiersNum();
             toArmy.ForceDespawn();
-            fromArmy.DespawnSoldiers(fromArmy.GetSoldiersNum() - difference);
+            fromArmy.DespawnSoldiers(fromArmy.GetSoldiersNum() - survivors);
             fromArmy.Leader.SoldierCollision = false;
         }
 

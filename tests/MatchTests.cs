@@ -169,7 +169,7 @@ public class MatchTests : SceneTest
         LevelController level = StartLevel(1);
         Ai.IsAiActive = false;
         CastleController own = Own(level);
-        float regen = Gc.GetPlayerStat(Gc.RealPlayer.PlayerId, 2);
+        float regen = Gc.GetPlayerStat(Gc.RealPlayer.PlayerId, (int)PlayerStatsType.Regen);
         Assert.Equal(Mathf.Max(PlayerStats.baseHpTime / regen, PlayerStats.minHpTime), own.GetGrowTime(), 3);
         int before = own.Soldiers;
         FrameDriver.Run(own.GetGrowTime() * 4 + 0.05f);
@@ -225,8 +225,8 @@ public class MatchTests : SceneTest
         CastleController a = Own(level), b = level.GetCastleControllers(Ai.PlayerId)[0];
         Func<PlayerController, CastleController, CastleController, int, ArmyController> spawn =
             (p, from, to, n) => ArmyController.Spawn(level, p, to, level.GetRoute(from, to), n);
-        float aiStr = Gc.GetPlayerStat(Ai.PlayerId, 0), aiDef = Gc.GetPlayerStat(Ai.PlayerId, 1);
-        float hStr = Gc.GetPlayerStat(human.PlayerId, 0), hDef = Gc.GetPlayerStat(human.PlayerId, 1);
+        float aiStr = Gc.GetPlayerStat(Ai.PlayerId, (int)PlayerStatsType.Str), aiDef = Gc.GetPlayerStat(Ai.PlayerId, (int)PlayerStatsType.Def);
+        float hStr = Gc.GetPlayerStat(human.PlayerId, (int)PlayerStatsType.Str), hDef = Gc.GetPlayerStat(human.PlayerId, (int)PlayerStatsType.Def);
 
         // Equal armies defeat each other.
         ArmyController x = spawn(human, a, b, 10), y = spawn(Ai, b, a, 10);
@@ -261,7 +261,7 @@ public class MatchTests : SceneTest
         level.StartAttack(Ai, own, new List<CastleController> { enemy });
         Assert.Equal(2, level.Armies.Count);
         Assert.Equal(1, Gc.RealPlayer.SpawnedArmies);
-        FrameDriver.Run(level.GetCastleDistance(own, enemy) / Gc.GetPlayerStat(Ai.PlayerId, 3));
+        FrameDriver.Run(level.GetCastleDistance(own, enemy) / Gc.GetPlayerStat(Ai.PlayerId, (int)PlayerStatsType.Speed));
         Assert.True(level.Armies.Count < 2);
         Assert.True((int)Gc.RealPlayer.PlayerGameStats.UnitsKilled > 0);
     }
