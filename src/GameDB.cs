@@ -80,7 +80,7 @@ public class GameRoute : ISerializable
     /// <param name="context"></param>
     public void GetObjectData(SerializationInfo info, StreamingContext context)
     {
-        info.AddValue("Route", (object)Route);
+        info.AddValue("Route", Route);
         info.AddValue("RouteDistance", RouteDistance);
     }
 
@@ -126,7 +126,7 @@ public class GameRoutesCache : ISerializable
     /// <param name="context"></param>
     public void GetObjectData(SerializationInfo info, StreamingContext context)
     {
-        info.AddValue("GameRoutes", (object)GameRoutes);
+        info.AddValue("GameRoutes", GameRoutes);
     }
 }
 

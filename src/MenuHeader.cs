@@ -173,7 +173,7 @@ public class MenuHeader : MonoBehaviour {
 		
 		string[] suffix =  { " k", " m", " b", " t", " q" };
 		for (int i = suffix.Length; i > 0; i--) {
-			double unit = System.Math.Pow(1000, (double) i);
+			double unit = System.Math.Pow(1000, i);
 			if (value >= unit) 
 			{
 				return (value / unit).ToString("#,##0.0") + suffix[--i];

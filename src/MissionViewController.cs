@@ -140,8 +140,8 @@ public class MissionViewController : MonoBehaviour
             // finished, leaving the number of open slots in use.
             missionCount =  GlobalController.Instance.PlayerConf.PlayerMissions.Count;
 
-            List<int> gpKeyList = new List<int>(GlobalController.Instance.PlayerConf.PlayerMissions.Keys);
-            foreach (int key in gpKeyList)
+            List<int> missionIds = new List<int>(GlobalController.Instance.PlayerConf.PlayerMissions.Keys);
+            foreach (int key in missionIds)
             {
                 // If mission is repeatable and marked as complete, remove from rest of mission and don't update statistics
 
@@ -207,7 +207,7 @@ public class MissionViewController : MonoBehaviour
                 pair.Value.CurrValue = GetGsValueByType(pair.Value.MissionType);
                 // Clamped to 0..MaxValue; for example a statistic of 140 against MaxValue 100 is
                 // stored as 100 and completes the mission.
-                pair.Value.CurrValue = Mathf.Clamp((int)pair.Value.CurrValue, (int)0, (int)pair.Value.MaxValue);
+                pair.Value.CurrValue = Mathf.Clamp((int)pair.Value.CurrValue, 0, (int)pair.Value.MaxValue);
 
                 if (pair.Value.CurrValue >= pair.Value.MaxValue)
                 {
@@ -222,17 +222,17 @@ public class MissionViewController : MonoBehaviour
 
     public void PopulateMissionsGrid()
     {
-        List<GameObject> acts = new List<GameObject>();
+        List<GameObject> children = new List<GameObject>();
 
         // Children are collected first and destroyed afterwards, so the transform is not changed
         // while it is being enumerated.
         foreach (Transform child in MissionsGrid.transform)
         {
-            acts.Add(child.gameObject);
+            children.Add(child.gameObject);
         }
-        for(int i = acts.Count - 1; i>=0;i--)
+        for(int i = children.Count - 1; i>=0;i--)
         {
-            NGUITools.Destroy(acts[i].gameObject);
+            NGUITools.Destroy(children[i].gameObject);
         }
 
         foreach (KeyValuePair<int, MissionTrack> pair in GlobalController.Instance.PlayerConf.PlayerMissions)
@@ -325,16 +325,16 @@ public class MissionViewController : MonoBehaviour
         return null;
     }
 
-    void ShuffleList(List<Mission> alpha)
+    void ShuffleList(List<Mission> missions)
     {
-        for (var i = 0; i < alpha.Count; i++)
+        for (var i = 0; i < missions.Count; i++)
         {
-            Mission tmp = alpha[i];
+            Mission tmp = missions[i];
             // Range(i, Count) with an int upper bound is exclusive, so each slot swaps with itself
             // or a later one (Fisher–Yates).
-            int randomIndex = UnityEngine.Random.Range(i, alpha.Count);
-            alpha[i] = alpha[randomIndex];
-            alpha[randomIndex] = tmp;
+            int randomIndex = UnityEngine.Random.Range(i, missions.Count);
+            missions[i] = missions[randomIndex];
+            missions[randomIndex] = tmp;
         }
     }
 

@@ -71,7 +71,7 @@ public class SkillTreeDialogManager : MonoBehaviour {
 		if(skillTierNr < Skill.SkillTiers.Count) {
 			SkillLvl.text = NextSkillTierNode.RequiredLevel.ToString();
 			SkillInfoFSM.FsmVariables.GetFsmFloat("enchantChance").Value = NextSkillTierNode.UpgradeChance;
-			SkillChance.text = (Mathf.CeilToInt(NextSkillTierNode.UpgradeChance * 100.0f) + "%").ToString();
+			SkillChance.text = Mathf.CeilToInt(NextSkillTierNode.UpgradeChance * 100.0f) + "%";
 		}
 
 		string newTitle = LanguageManager.Instance.GetTextValue("Skill" + Skill.SkillId);
