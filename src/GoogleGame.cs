@@ -103,11 +103,10 @@ public class GoogleGame : Singleton<GoogleGame> {
 
             GameScores.Clear();
 
-            GPLeaderBoard temp_board = GooglePlayManager.Instance.GetLeaderBoard(LEADERBOARD_ID);
             // Ranks 1 to SCORES_TO_LOAD are read, all of the scores requested.
             for (int i = 1; i <= SCORES_TO_LOAD; i++) {
 
-                GPScore curScore = temp_board.GetScore(i, GPBoardTimeSpan.ALL_TIME, GPCollectionType.GLOBAL);
+                GPScore curScore = leaderboard.GetScore(i, GPBoardTimeSpan.ALL_TIME, GPCollectionType.GLOBAL);
                 if (curScore != null) {
                     LBData data = new LBData();
                     data.UserPlatform = "ANDROID";

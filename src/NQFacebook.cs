@@ -272,12 +272,12 @@ public class NQFacebook : Singleton<NQFacebook>
 	/// Load FB User Info from Facebook.
 	/// </summary>
 	/// <param name="callback">Callback Execute after Facebook API callback. Result will contain: UserId, UserName, firstName, lastName, Email, Locale, Gender, AgeMin, AgeMax, ProfileUrl, AvatarUrl.</param>
-	public void LoadUserInfo(string UserId, Action<FBUserInfoResult> callback = null)
+	public void LoadUserInfo(string userId, Action<FBUserInfoResult> callback = null)
 	{
 		if(IsLoggedIn){
 			// The id is put into the path as given. An empty id makes the path "/?fields=...",
 			// which is not a user lookup.
-			FB.API("/" + UserId + "?fields=id,name,first_name,last_name,link,email,locale,gender,age_range,picture", HttpMethod.GET, (IGraphResult result) => {
+			FB.API("/" + userId + "?fields=id,name,first_name,last_name,link,email,locale,gender,age_range,picture", HttpMethod.GET, (IGraphResult result) => {
 				
 				FBUserInfoResult fResult = new FBUserInfoResult(result.RawResult, result.Error);
 

@@ -608,13 +608,13 @@ public class NQGameCeneter : Singleton<NQGameCeneter>
 					}
 					break;
                 case QGCCategoryType.QGC_SubmitAchievement:
-					QGCAchievementSubmitEvent asEvt = new QGCAchievementSubmitEvent(new QGCAchievementProgressResponse(null,new QGCErrorInfo(www.error)));
+					QGCAchievementSubmitEvent sbaEvt = new QGCAchievementSubmitEvent(new QGCAchievementProgressResponse(null,new QGCErrorInfo(www.error)));
 
-					OnSubmitAchievement(asEvt);
+					OnSubmitAchievement(sbaEvt);
 					if (callback != null)
 					{
 						var act = new QGCActionData ();
-						act.QGCAchievementSubmitEvent = asEvt;
+						act.QGCAchievementSubmitEvent = sbaEvt;
                         callback(act);
 					}
                     break;
@@ -663,13 +663,13 @@ public class NQGameCeneter : Singleton<NQGameCeneter>
 					}
                     break;
                 case QGCCategoryType.QGC_GetPlayerScore:
-					QGCGetPlayerScoreEvent gslEvt = new QGCGetPlayerScoreEvent(new QGCPlayerScoreResponse(null,new QGCErrorInfo(www.error)));
+					QGCGetPlayerScoreEvent gpsEvt = new QGCGetPlayerScoreEvent(new QGCPlayerScoreResponse(null,new QGCErrorInfo(www.error)));
 
-					OnGetPlayerScore(gslEvt);
+					OnGetPlayerScore(gpsEvt);
 					if (callback != null)
 					{
 						var act = new QGCActionData ();
-						act.QGCGetPlayerScoreEvent = gslEvt;
+						act.QGCGetPlayerScoreEvent = gpsEvt;
                         callback(act);
 					}
                     break;

@@ -37,8 +37,8 @@ public class TwitterGame : Singleton<TwitterGame> {
 		if (IsAuthenticated) {
 			Debug.Log ("Twitter: PostAchStorie Processing");
 			TwitterPostingTask task = SA.Common.Pattern.Singleton<SPTwitter>.Instance.PostWithAuthCheck (feedTitle);
-			task.ActionComplete += TWResult => {
-				if (TWResult.IsSucceeded)
+			task.ActionComplete += result => {
+				if (result.IsSucceeded)
 				{
 					if(callback != null)
 						callback(true);
@@ -50,7 +50,7 @@ public class TwitterGame : Singleton<TwitterGame> {
 			};
 		} else {
 			System.Action<TWResult> onAuth = null;
-			SA.Common.Pattern.Singleton<SPTwitter>.Instance.OnAuthCompleteAction += onAuth = new System.Action<TWResult> ((TWResult obj) => {
+			SA.Common.Pattern.Singleton<SPTwitter>.Instance.OnAuthCompleteAction += onAuth = (TWResult obj) => {
 				// Answers this one sign-in only.
 				SA.Common.Pattern.Singleton<SPTwitter>.Instance.OnAuthCompleteAction -= onAuth;
 				if (obj.IsSucceeded)
@@ -60,7 +60,7 @@ public class TwitterGame : Singleton<TwitterGame> {
 					if(callback != null)
 						callback(false);
 				}
-			});
+			};
 			SA.Common.Pattern.Singleton<SPTwitter>.Instance.AuthenticateUser ();
 		}
 	}
