@@ -63,7 +63,7 @@ public static class Program
         if (parts.Length > 3)
         {
             int n;
-            object arg = int.TryParse(parts[3], out n) ? (object)n : parts[3];
+            object arg = int.TryParse(parts[3], out n) ? n : parts[3];
             go.SendMessage(parts[2], arg);
         }
         else

@@ -10,9 +10,6 @@ using UnityEngine;
 /// </summary>
 public partial class SceneBuilder
 {
-    /// <summary>The scene built last.</summary>
-    public static SceneBuilder Current;
-
     private readonly List<GameObject> roots = new List<GameObject>();
 
     partial void BuildBoot();
@@ -40,7 +37,6 @@ public partial class SceneBuilder
     {
         FrameDriver.Reset();
         SceneBuilder b = new SceneBuilder();
-        Current = b;
         b.BuildBoot();
         b.BuildServer();
         b.BuildMatch();

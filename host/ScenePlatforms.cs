@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// Platform area of the scene: Google (GoogleGame), Ios (IosGame) and Twitter (TwitterGame). Their plugins (Stan's
 /// Assets stand-ins) make their own manager objects on first use.

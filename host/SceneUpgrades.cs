@@ -81,16 +81,15 @@ public partial class SceneBuilder
         UIButton close = Obj<UIButton>("CloseButton", info.transform);
         close.onClick.Add(new EventDelegate(skillTree.HideSkillInfo));
 
-        // The FSM's doEnchant (PLAN): roll enchantChance, on success the tier is learned; a failed roll only
+        // The FSM's doEnchant: roll enchantChance, on success the tier is learned; a failed roll only
         // tells so (the currencies stay spent).
         PlayMakerFSM fsm = skillTree.SkillInfoFSM;
-        SkillTreeDialogManager manager = skillTree;
         fsm.Join("doEnchant", () =>
         {
             float chance = fsm.FsmVariables.GetFsmFloat("enchantChance").Value;
             if (Random.value < chance || chance >= 1f)
             {
-                manager.SkillLearned();
+                skillTree.SkillLearned();
             }
             else
             {

@@ -3,7 +3,7 @@ using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 1, 17 and 20: boot with data and the saved profile, the profile editor, the Windows name; and the
+/// <summary>Boot with data and the saved profile, the profile editor, the Windows name; and the
 /// rules of GlobalController and GameDB they rest on.</summary>
 public class BootTests : SceneTest
 {

@@ -1,11 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Facebook.Unity;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 13: Facebook login, invites, friends who join, their reward; and the wrapper's result classes.</summary>
+/// <summary>Facebook login, invites, friends who join, their reward; and the wrapper's result classes.</summary>
 public class FacebookTests : SceneTest
 {
     static FbItemView[] Rows(UIGrid grid)

@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The match (jobs 2-6) through the host's scene builder, then its rules.
+/// The match through the host's scene builder, then its rules.
 /// </summary>
 public class MatchTests : SceneTest
 {

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 14 and the platform rules of jobs 11 and 12: Twitter, Game Center and Google Play.</summary>
+/// <summary>Twitter, and the platform rules of Game Center and Google Play.</summary>
 public class PlatformTests : SceneTest
 {
     static void Boot(string platform = null, string googleFail = null, string twitterRefuse = null)

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 11 and 12: a platform login on the score server and the grids; the score server client (NQGameCeneter, NQGame) against the stand-in.</summary>
+/// <summary>A platform login on the score server and the grids; the score server client (NQGameCeneter, NQGame) against the stand-in.</summary>
 public class ServerTests : SceneTest
 {
     static NQGameCeneter Qgc => NQGameCeneter.Instance;

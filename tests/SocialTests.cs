@@ -5,7 +5,7 @@ using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 9, 10, 18 and 19: daily missions, achievements, notification marks, the rate popup; and the rules of
+/// <summary>Daily missions, achievements, notification marks, the rate popup; and the rules of
 /// MissionViewController and SocialController they rest on.</summary>
 public class SocialTests : SceneTest
 {

@@ -1,10 +1,9 @@
 using System;
-using System.Linq;
 using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 15 and 16: the store behind its purchase check, rewarded ads and the fortune wheel.</summary>
+/// <summary>The store behind its purchase check, rewarded ads and the fortune wheel.</summary>
 public class StoreTests : SceneTest
 {
     static readonly int[] WheelPrizes = { 100, 500, 3000, 15000, 75000 };

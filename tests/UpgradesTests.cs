@@ -1,9 +1,8 @@
 using System.Collections.Generic;
-using HutongGames.PlayMaker;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 7 and 8: stat upgrades for credits and the skill tree.</summary>
+/// <summary>Stat upgrades for credits and the skill tree.</summary>
 public class UpgradesTests : SceneTest
 {
     static PlayerStats Stats { get { return Global.PlayerConf.PlayerStats; } }

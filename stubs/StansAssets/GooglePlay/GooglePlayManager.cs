@@ -4,7 +4,6 @@
 // the Show calls print what the native screens would show.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using UnityEngine;
 
 public enum GPBoardTimeSpan { ALL_TIME }
